@@ -51,13 +51,20 @@ namespace myDataTypeDefi
         /// <param name="result">反馈结果</param>
         /// <param name="data">返回的数据</param>
         /// <param name="remarks">备注</param>
-        public ObjectResult(int result = 0, object data = null, string remarks = null)
+        /// <param name="tag">附加对象</param>
+        public ObjectResult(int result = 0, object data = null, string remarks = null, object tag = null)
         {
             // Defaults are Result 0, with Data and Remarks null. Nothing here fixes what a result
             // code means.
             this.Result = result;
             this.Data = data;
             this.Remarks = remarks;
+            this.Tag = tag;
         }
+
+        /// <summary>
+        /// 附加对象
+        /// </summary>
+        public object Tag { get; set; }
     }
 }

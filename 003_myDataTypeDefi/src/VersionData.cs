@@ -116,7 +116,7 @@ namespace myDataTypeDefi
 
     public static class VersionExtensions
     {
-        public static System.Version GetVersion(string data)
+        public static System.Version GetVersion(this string data)
         {
             //给没有修正版本号的后面加0
             if (!data.Contains("."))
