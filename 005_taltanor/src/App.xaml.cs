@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using taltanor.CP.app;
 using taltanor.CP.core;
-using taltanor.CPExt.app;
 using System.Diagnostics;
 using taltanor.myThemes;
 using taltanor.Util;

@@ -2,8 +2,6 @@ using Microsoft.Win32;
 using myDataTypeDefi;
 using taltanor.CP.app;
 using taltanor.CP.core;
-using taltanor.CP.daotable;
-using taltanor.CP.pagecontent.plan;
 using taltanor.myThemes;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,6 @@ using myDataTypeDefi;
 using taltanor.CP.app;
 using taltanor.CP.core;
 using taltanor.myThemes;
-using GFramework;
 
 namespace taltanor
 {

@@ -9,12 +9,9 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 
 using taltanor.CP.core;
-using taltanor.CP.wb.QQ;
-using taltanor.CP.wb.QQQun;
 
 using taltanor.myThemes;
 
-using taltanor.CP.wb;
 
 namespace taltanor
 {

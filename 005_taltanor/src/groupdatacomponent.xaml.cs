@@ -1,6 +1,5 @@
 using taltanor.CP.app;
 using taltanor.CP.core;
-using taltanor.CP.ext;
 using taltanor.DataEngine;
 using taltanor.Models;
 using System;

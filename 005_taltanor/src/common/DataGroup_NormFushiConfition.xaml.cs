@@ -1,4 +1,3 @@
-using JR.Utils.GUI.Forms;
 using taltanor.CP.core;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
 using myDataTypeDefi;
-using taltanor.CP.common.UI;
 using taltanor.Util;
 
 namespace taltanor.CP.app
@@ -86,9 +85,8 @@ namespace taltanor.CP.app
             string path = DataPath;
             if (!System.IO.File.Exists(path)) return;
 
-            // LoadXmlDataStream reads "Item" elements with ID, CPData and Date attributes, while
-            // SaveData writes "row" elements with expect, opencode and opentime, so this loader
-            // does not read back a file written by SaveData.
+            // LoadXmlDataStream reads the "row" elements with expect, opencode and opentime that
+            // SaveData writes.
             var dataxml = myDataTypeDefi.FileSystem.ReadXElementWithSafe(path);
             if (dataxml != null)
             {
@@ -560,19 +558,19 @@ namespace taltanor.CP.app
             List<XElement> alllst = new List<XElement>();
 
             //遍历数据
-            foreach (var item in dataxml.Elements("Item"))
+            foreach (var item in dataxml.Elements("row"))
             {
                 alllst.Add(item);
             }
-            // The draws are sorted by the ID string, not numerically, so this ordering depends on
+            // The draws are sorted by the expect string, not numerically, so this ordering depends on
             // every ID having the same number of digits.
-            foreach (var item in alllst.OrderBy(x => x.Attribute("ID").Value))
+            foreach (var item in alllst.OrderBy(x => x.Attribute("expect").Value))
             {
-                // Both '|' and ',' are treated as number separators in CPData.
-                string[] indexdata = item.Attribute("CPData").Value.Replace('|', ',').Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                // Both '|' and ',' are treated as number separators in opencode.
+                string[] indexdata = item.Attribute("opencode").Value.Replace('|', ',').Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                 LotteryData newData = new LotteryData(indexdata.Length, prevData);
-                newData.Term = Convert.ToInt32(item.Attribute("ID").Value);
-                newData.TermDate = Convert.ToDateTime(item.Attribute("Date").Value);
+                newData.Term = Convert.ToInt32(item.Attribute("expect").Value);
+                newData.TermDate = Convert.ToDateTime(item.Attribute("opentime").Value);
                 for (int j = 0; j < newData.Data.Length; j++)
                 {
                     newData.Data[j].Value = Convert.ToSingle(indexdata[j]);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using taltanor.DataEngine;
-using taltanor.CP.source;
 
 namespace taltanor.CP.app
 {

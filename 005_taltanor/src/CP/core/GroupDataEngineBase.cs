@@ -10,8 +10,6 @@ using System.Windows;
 using log4net;
 using myDataTypeDefi;
 using taltanor.CP.app;
-using taltanor.CP.cache;
-using taltanor.DataCache;
 using taltanor.DataEngine;
 using taltanor.Models;
 
