@@ -1,5 +1,3 @@
-using taltanor.myThemes.UI.Command;
-using taltanor.myThemes.UI.myEvent;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,7 +9,7 @@ namespace taltanor.myThemes
     /// </summary>
     [TemplateVisualState(GroupName = "ItemStates", Name = "NormalItem")]
     [TemplateVisualState(GroupName = "ItemStates", Name = "FirstItem")]
-    [TemplateVisualState(GroupName = "ItemStates", Name = "NonoItem")]
+    [TemplateVisualState(GroupName = "ItemStates", Name = "NoneItem")]
     [TemplateVisualState(GroupName = "ItemStates", Name = "LastItem")]    
     [TemplateVisualState(GroupName = "ItemStates", Name = "OneItem")]
     public class ListSelectController : Control
@@ -28,7 +26,7 @@ namespace taltanor.myThemes
         public static DependencyProperty PageSizeProperty = DependencyProperty.Register("PageSize", typeof(int), typeof(ListSelectController), new PropertyMetadata(50));
         public static DependencyProperty DiableEditItemProperty = DependencyProperty.Register("DiableEditItem", typeof(bool), typeof(ListSelectController), new PropertyMetadata(false));
         private System.Windows.Input.ICommand _command;
-        public event EventHandler<taltanor.myDataTypeDefi.CSValueChangedEventArgs> ItemChanged;
+        public event EventHandler<myDataTypeDefi.CSValueChangedEventArgs> ItemChanged;
 
         public int ItemCount
         {
@@ -174,7 +172,7 @@ namespace taltanor.myThemes
             obj.UpdateStates(true);
 
             // This is only reached for values inside the range.
-            if (obj.ItemChanged != null) obj.ItemChanged(obj, new taltanor.myDataTypeDefi.CSValueChangedEventArgs(e.NewValue, e.OldValue));
+            if (obj.ItemChanged != null) obj.ItemChanged(obj, new myDataTypeDefi.CSValueChangedEventArgs(e.NewValue, e.OldValue));
         }
         /// <summary>
         /// The parameter is matched case-insensitively. A null or unknown name does nothing.

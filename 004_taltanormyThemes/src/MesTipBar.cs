@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using taltanor.myThemes.UI.Command;
 
 namespace taltanor.myThemes
 {
