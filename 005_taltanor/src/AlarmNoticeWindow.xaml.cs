@@ -10,7 +10,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using taltanor.CP.app;
 using taltanor.CP.core;
-using taltanor.myDataTypeDefi;
 using taltanor.myThemes;
 
 namespace taltanor

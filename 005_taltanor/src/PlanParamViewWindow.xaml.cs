@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using myThemes = taltanor.myThemes;
+using taltanor.myThemes;
 using WF = System.Windows.Forms;
 using myDataTypeDefi;
 using System.Collections.ObjectModel;
