@@ -267,7 +267,7 @@ namespace taltanor
 
             List<AlarmNormGroup> alarmNorms = new List<AlarmNormGroup>();
 
-            var allNorms = CoreApp.Current.CurClient.NormManager.GetDataNormList();
+            var allNorms = CoreApp.Current.CurrentClient.NormManager.GetDataNormList();
             // The loaded XElement is kept so that OK rewrites the same root element. If the file
             // is missing, _settingConfig stays null and OK creates a new root.
             if (File.Exists(_settingConfigPath))
@@ -412,7 +412,7 @@ namespace taltanor
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
             // When ServiceState is negative, nothing is saved and the window stays open.
-            if (CoreApp.Current.CurClient.ServiceState < 0)
+            if (CoreApp.Current.CurrentClient.ServiceState < 0)
             {
                 return;
             }
@@ -441,7 +441,7 @@ namespace taltanor
             // has been written, so listeners can read the new settings.
             this.DialogResult = true;
 
-            CoreApp.Current.CurClient.RaiseAlarmSettingChanged(new myDataTypeDefi.CSEventArgs());
+            CoreApp.Current.CurrentClient.RaiseAlarmSettingChanged(new myDataTypeDefi.CSEventArgs());
         }
         #endregion
 

@@ -139,7 +139,7 @@ namespace taltanor.lottery
         // 批次数据量
         public int Count { get; set; }
         // 计划集
-        public List<U_Plan> Plans { get; set; }
+        public List<Plan> Plans { get; set; }
     }
 
     //开奖号码
@@ -239,7 +239,7 @@ namespace taltanor.lottery
     //taltanor 数据
     class TALTANOR {
         public OpenData taltanor { get; set; }
-        public ApiUrl api { get; set; }
+        public string api { get; set; }
     }
 
     // 在线客户端量

@@ -19,6 +19,11 @@ namespace taltanor.CP.app
         public static CoreApp Current { get; set; }
 
         /// <summary>
+        /// 当前应用（LotteryApp）
+        /// </summary>
+        public static taltanor.CP.core.LotteryApp CurApp { get { return Current as taltanor.CP.core.LotteryApp; } }
+
+        /// <summary>
         /// 应用名字
         /// </summary>
         public string AppName { get; private set; }

@@ -9,7 +9,6 @@ using System.Threading;
 using myDataTypeDefi;
 using taltanor;
 using taltanor.Util;
-using System.Management.Instrumentation;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

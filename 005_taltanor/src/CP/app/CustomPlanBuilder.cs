@@ -4,7 +4,6 @@ using myDataTypeDefi;
 using System.Xml.Linq;
 using taltanor.Util;
 using System.Xml.XPath;
-using myThemes.Windows.Controls;
 using System.Windows;
 
 namespace taltanor.CP.app

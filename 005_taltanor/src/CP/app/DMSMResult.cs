@@ -71,7 +71,7 @@ namespace taltanor.CP.app
             }
             else
             {
-                List<taltanor.DataEngine.LotteryData> dataSource = CoreApp.Current.CurrentClient.DataManager.DataSource;
+                List<LotteryData> dataSource = CoreApp.Current.CurrentClient.DataManager.DataSource;
                 if (dataSource!=null && dataSource.Count>0)
                 {
                     // While pending, the shown term is the one after the latest loaded draw, not

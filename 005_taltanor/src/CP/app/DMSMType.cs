@@ -18,6 +18,21 @@ namespace taltanor.CP.app
         /// 双码
         /// </summary>
         SM,
-
+        /// <summary>
+        /// 单码（同 DM）
+        /// </summary>
+        Dm = DM,
+        /// <summary>
+        /// 定码（同 DM）
+        /// </summary>
+        DS = DM,
+        /// <summary>
+        /// 号码在所选集合内为中（同 DM）
+        /// </summary>
+        Off = DM,
+        /// <summary>
+        /// 保留所选号码（同 DM）
+        /// </summary>
+        Self = DM,
     }
 }

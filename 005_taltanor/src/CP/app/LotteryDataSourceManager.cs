@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
 using myDataTypeDefi;
-using taltanor.CP.common.UI;
 using taltanor.Util;
 
 namespace taltanor.CP.app

@@ -401,7 +401,7 @@ namespace taltanor.CP.app
             {
                 _dataVaribles = CoreApp.Current.CurrentClient.NormManager.NewBasicNormVariables();
                 _function = NumberFunction.CreateFunction(
-                    CoreApp.Current.CurrentClient.NormManager.GetActualExpression(this.Norm), _dataVaribles);
+                    CoreApp.Current.CurrentClient.NormManager.GetActualExpression(this.Norm), _dataVaribles, null);
             }
 
             // The first _dataVaribles.Length numbers of the draw are bound by position, so the

@@ -12,7 +12,15 @@ namespace taltanor.CP.core
         /// <summary>
         /// 排除型
         /// </summary>
-        Exclude
+        Exclude,
+        /// <summary>
+        /// 定码（同 Include）
+        /// </summary>
+        伪精确 = Include,
+        /// <summary>
+        /// 杀码（同 Exclude）
+        /// </summary>
+        包含 = Exclude
     }
 
 }

@@ -1,5 +1,4 @@
 using taltanor.CP.app;
-using taltanor.CP.coreOuter;
 using taltanor.DataEngine;
 using System;
 using System.Collections.Generic;

@@ -7,11 +7,8 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using log4net;
 using myDataTypeDefi;
 using taltanor.CP.app;
-using taltanor.CP.cache;
-using taltanor.DataCache;
 using taltanor.DataEngine;
 using taltanor.Models;
 

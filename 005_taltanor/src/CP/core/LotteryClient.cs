@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using taltanor.CP.app;
 using taltanor.DataEngine;
 using System.Windows.Forms;
-using ZoomLabel;
 
 namespace taltanor.CP.core
 {

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using taltanor.lottery;
 using System.Drawing.Printing;
-using taltanor.lottery.sql;
-using System.Management;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;
