@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using taltanor.CP.app;
+using taltanor.CP.core;
+using taltanor.DataEngine;
+using taltanor.Models;
+using Xunit;
+
+namespace taltanor.Tests
+{
+    public class EngineTests
+    {
+        static readonly string ConfigDir = FindConfigDir();
+        static readonly LotteryApp App = StartApp();
+
+        static string FindConfigDir()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "005_taltanor"))) dir = dir.Parent;
+            return Path.Combine(dir.FullName, "005_taltanor", "src", "CP", "app", "Configs");
+        }
+
+        static XElement Load(string name) { return XElement.Load(Path.Combine(ConfigDir, name + ".xml")); }
+
+        /// <summary>Stands in for the WPF resource loader: reads the shipped configs from disk.</summary>
+        class DiskLinker : AppLinker
+        {
+            public override XElement GetAppConfig()
+            {
+                var result = new XElement("Config", Load("AppConfig_" + lottery.Utils.GetLotteryType(Public.cName)).Elements());
+                result.Add(Load("BrandConfig").Elements());
+                return result;
+            }
+            public override XElement GetNormConfig(int serviceState) { return Load("NormConfig_" + lottery.Utils.GetLotteryType(Public.cName)); }
+        }
+
+        static LotteryApp StartApp()
+        {
+            Public.cName = "bjpk10";
+            AppLinker.Current = new DiskLinker();
+            CoreApp.VarietyModels = new List<VarietyModel> { new VarietyModel { Code = "bjpk10", Name = "bjpk10", TermClycle = 179, Type = "pk10" } };
+            var app = new LotteryApp();
+            CoreApp.Current = app;
+            // LoadData and Login need the desktop runtime (ConfigurationManager, WinForms); the
+            // lottery infos and the client are joined to the app as they do.
+            var bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(CoreApp).GetProperty("AllLotteryInfos").SetValue(app, typeof(CoreApp).GetMethod("InitLotteryInfos", bf).Invoke(app, null));
+            var client = new LotteryClient(5);
+            typeof(CoreApp).GetProperty("CurrentClient").SetValue(app, client);
+            typeof(CoreClient).GetProperty("UserLotterySettings").SetValue(client, new SettingManager(Path.GetTempFileName(), true));
+            typeof(CoreClient).GetProperty("NormManager").SetValue(client, NewManager("PK10"));
+            return app;
+        }
+
+        static LotteryNormManager NewManager(string type, string extendPath = null)
+        {
+            return new LotteryNormManager(Load("NormConfig_" + type).ToString(), extendPath ?? Path.GetTempFileName() + ".xml");
+        }
+
+        static LotteryData Draw(int term, LotteryData prev, params int[] numbers)
+        {
+            var d = new LotteryData(numbers.Length, prev) { Term = term };
+            for (int i = 0; i < numbers.Length; i++) d.Data[i].Value = numbers[i];
+            return d;
+        }
+
+        [Theory]
+        [InlineData("TALTANOR", new[] { 1, 9, 3, 0, 5 })]
+        [InlineData("PK10", new[] { 3, 1, 10, 2, 4, 5, 6, 7, 8, 9 })]
+        [InlineData("P11X5", new[] { 11, 2, 5, 7, 1 })]
+        [InlineData("K3", new[] { 1, 6, 6 })]
+        public void NormConfigLoadsAndNormsCompute(string type, int[] numbers)
+        {
+            var nm = NewManager(type);
+            var vars = nm.NewBasicNormVariables();
+            var draw = Draw(1, null, numbers);
+            for (int i = 0; i < vars.Length; i++) vars[i].Data = draw.Data[i];
+            Func<string, float> value = name => NumberFunction.CreateFunction(nm.GetActualExpression(nm.GetNorm(name)), vars, null).GetData();
+            Assert.Equal(numbers.Sum(), value("和值"));
+            Assert.Equal(numbers.Max() - numbers.Min(), value("跨度"));
+            Assert.Equal(numbers[0] + numbers[1], value("前二和值"));
+            Assert.Equal(numbers.Count(x => x % 2 == 1), value("奇数个数"));
+        }
+
+        [Fact]
+        public void EveryPlanForecastsAndIsCheckedAgainstHitAndMiss()
+        {
+            var rnd = new Random(7);
+            LotteryData last = null;
+            for (int t = 1; t <= 12; t++) last = Draw(t, last, Enumerable.Range(0, 10).Select(x => rnd.Next(1, 11)).ToArray());
+            var plans = App.CurClient.NormManager.GetDataPlanList();
+            Assert.Equal(Enum.GetValues(typeof(PlanType)).Length - 1, plans.Select(x => x.GetType()).Distinct().Count());
+            foreach (IDataPlan plan in plans)
+            {
+                var p = new PlanParameter(plan.MaxDMSMCount) { DMSMCount = Math.Max(plan.MinDMSMCount, Math.Min(plan.DefaultDSCount, plan.MaxDMSMCount)) };
+                DMSMObject dmsm = plan.GetDMSM(last, p);
+                var results = Enumerable.Range(0, 300).Select(i => plan.CheckDMSMCorrection(Draw(13, last, Enumerable.Range(0, 10).Select(x => rnd.Next(1, 11)).ToArray()), dmsm).Result).ToList();
+                Assert.True(results.Any(r => r != 0), plan.Name + " never hits");
+                Assert.True(results.Any(r => r == 0), plan.Name + " never misses");
+            }
+        }
+
+        [Fact]
+        public void CustomPlanIsSavedListedAndDeleted()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            var nm = NewManager("TALTANOR", path);
+            var saved = nm.SaveCustomPlan("我的计划", PlanType.DSPlan, DMSMType.SM, new List<string> { "万位", "千位" }, "备注");
+            Assert.Equal(0, saved.Result);
+            var plan = NewManager("TALTANOR", path).GetDataPlanList().Single(x => x.Name == "我的计划");
+            Assert.Equal(CustomPlanBuilder.GROUP, plan.Group);
+            Assert.Equal(0, nm.DeleteCustomPlan(nm.GetDataPlanList().Single(x => x.Name == "我的计划")).Result);
+            Assert.DoesNotContain(NewManager("TALTANOR", path).GetDataPlanList(), x => x.Name == "我的计划");
+            Assert.NotEqual(0, nm.DeleteCustomPlan(nm.GetDataPlanList()[0]).Result);
+        }
+
+        [Fact]
+        public void CheckExpForPlayTypeRefusesPositionsOutsideThePlayType()
+        {
+            var nm = NewManager("TALTANOR");
+            var front2 = nm.PlayTypes.Single(x => x.TypeName == "前二玩法");
+            var refused = nm.CheckExpForPlayType("在(和值,1,2)", front2);
+            Assert.Equal(0, refused.Result);
+            Assert.Equal("百位", refused.Remarks);
+            Assert.Equal(1, nm.CheckExpForPlayType("在(前二和值,1,2)", front2).Result);
+        }
+    }
+}
