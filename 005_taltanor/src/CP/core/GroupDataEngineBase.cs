@@ -7,7 +7,6 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using log4net;
 using myDataTypeDefi;
 using taltanor.CP.app;
 using taltanor.DataEngine;
