@@ -47,5 +47,10 @@ namespace taltanor.DataEngine
         {
             this._function.ResetData();
         }
+
+        protected override string ComputeDataStr()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

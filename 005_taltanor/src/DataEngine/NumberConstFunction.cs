@@ -37,5 +37,10 @@ namespace taltanor.DataEngine
         {
 
         }
+
+        protected override string ComputeDataStr()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

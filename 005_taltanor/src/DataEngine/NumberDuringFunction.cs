@@ -55,5 +55,10 @@ namespace taltanor.DataEngine
                 function.ResetData();
             }
         }
+
+        protected override string ComputeDataStr()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

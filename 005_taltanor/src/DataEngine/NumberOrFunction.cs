@@ -56,5 +56,10 @@ namespace taltanor.DataEngine
                 func.ResetData();
             }
         }
+
+        protected override string ComputeDataStr()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -61,5 +61,10 @@ namespace taltanor.DataEngine
         {
             _function.ResetData();
         }
+
+        protected override string ComputeDataStr()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

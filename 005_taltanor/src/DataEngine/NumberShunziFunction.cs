@@ -61,5 +61,10 @@ namespace taltanor.DataEngine
                 func.ResetData();
             }
         }
+
+        protected override string ComputeDataStr()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

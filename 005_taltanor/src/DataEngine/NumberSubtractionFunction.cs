@@ -60,5 +60,10 @@ namespace taltanor.DataEngine
                 func.ResetData();
             }
         }
+
+        protected override string ComputeDataStr()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

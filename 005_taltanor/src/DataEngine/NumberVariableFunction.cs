@@ -42,5 +42,10 @@ namespace taltanor.DataEngine
         {
 
         }
+
+        protected override string ComputeDataStr()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

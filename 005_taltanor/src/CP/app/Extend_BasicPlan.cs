@@ -472,6 +472,14 @@ namespace taltanor.CP.app
             }
         }
 
+        /// <summary>
+        /// 此方案只计算一个表达式
+        /// </summary>
+        public int getFunctionCount()
+        {
+            return 1;
+        }
+
         /// <returns>还未修正的数值</returns>
         protected int GetNormValue(LotteryData data)
         {

@@ -491,6 +491,14 @@ namespace taltanor.CP.app
             return builder.ToString();
         }
 
+        /// <summary>
+        /// 获取方案的包含计划的数量
+        /// </summary>
+        public int getFunctionCount()
+        {
+            return _functions.Length;
+        }
+
         private void Init()
         {
             _dataVaribles = CoreApp.Current.CurrentClient.NormManager.NewBasicNormVariables();

@@ -545,6 +545,14 @@ namespace taltanor.CP.app
             return sb.ToString();
         }
 
+        /// <summary>
+        /// 获取方案的包含计划的数量
+        /// </summary>
+        public int getFunctionCount()
+        {
+            return _functions.Length;
+        }
+
         private DataVariable[] _dataVaribles;
         private NumberFunction[] _functions;
         private List<List<int>> _dataMap;

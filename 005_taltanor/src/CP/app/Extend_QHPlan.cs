@@ -290,6 +290,14 @@ namespace taltanor.CP.app
         {
             return "1";
         }
+
+        /// <summary>
+        /// 此方案直接读取开奖号码，不计算表达式
+        /// </summary>
+        public int getFunctionCount()
+        {
+            return 0;
+        }
         #endregion
 
         /// <summary>

@@ -243,6 +243,14 @@ namespace taltanor.CP.app
             }
         }
 
+        /// <summary>
+        /// 此方案只计算一个表达式
+        /// </summary>
+        public int getFunctionCount()
+        {
+            return 1;
+        }
+
         private int GetNormValue(LotteryData data)
         {
             // The expression is compiled once and reused. Its variables are rebound to the current

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Linq;
+using taltanor.DataEngine;
+using Xunit;
+
+namespace taltanor.Tests
+{
+    public class DataEngineTests
+    {
+        /// <summary>Evaluates an expression on one draw bound to the variables a..e, as the plans do.</summary>
+        static float Eval(string expr, params float[] draw)
+        {
+            var vars = "abcde".Select(c => new DataVariable(c.ToString())).ToArray();
+            var fn = NumberFunction.CreateFunction(expr, vars, new Dictionary<string, string> { { "和值", "相加(a,b,c)" } });
+            for (int i = 0; i < vars.Length; i++) vars[i].Data = new DataVector { Value = i < draw.Length ? draw[i] : float.NaN };
+            return fn.GetData();
+        }
+
+        [Theory]
+        [InlineData("相减(a,b)", 6)]          // digit subtraction: 3-7 wraps to 6
+        [InlineData("取模(和值,4)", 3)]       // named norm expanded: (3+7+5)%4
+        [InlineData("相除(a,相减(b,b))", float.NaN)]
+        [InlineData("跨度(a,b,c)", 4)]
+        public void Arithmetic(string expr, float expected) => Assert.Equal(expected, Eval(expr, 3, 7, 5));
+
+        [Theory]
+        [InlineData("大于(b,a,c)", 1)]
+        [InlineData("小等于(a,b,c)", 1)]
+        [InlineData("不等于(c,a,b)", 1)]
+        [InlineData("等于(a,b)", 0)]
+        public void Comparison(string expr, float expected) => Assert.Equal(expected, Eval(expr, 3, 7, 5));
+
+        [Theory]
+        [InlineData("并(大于(b,a),不(等于(a,c)))", 1)]
+        [InlineData("或(等于(a,b),范围(c,6,9))", 0)]
+        public void Logic(string expr, float expected) => Assert.Equal(expected, Eval(expr, 3, 7, 5));
+
+        [Theory]
+        [InlineData("在(a,1,3)", 1)]
+        [InlineData("不在(b,1,3)", 1)]
+        [InlineData("在(441232,a)", 1)]     // 44 code: 3 is a middle digit
+        [InlineData("在(441232,2)", 0)]     // 2 is also the last digit
+        [InlineData("在(5512345,5)", 0)]    // 55 code: 5 is the last digit
+        [InlineData("在(中间(b,a,c,b),b)", 0)]
+        [InlineData("在(中间(b,a,c,b),a)", 1)]
+        public void Membership(string expr, float expected) => Assert.Equal(expected, Eval(expr, 3, 7, 5));
+
+        [Theory]
+        [InlineData("二大小(b,a)", 2)]
+        [InlineData("多类型(a,a,b,c,a)", 4)]
+        [InlineData("连号(b,c,6,8)", 3)]   // 5678: four in a row
+        [InlineData("二奇偶(a,4)", 2)]
+        [InlineData("二质合(8,b)", 3)]
+        [InlineData("奇偶比(a,b,4)", 2)]
+        [InlineData("组选(b,a,c)", 357)]
+        [InlineData("形态(a,c,a)", 2)]
+        public void Patterns(string expr, float expected) => Assert.Equal(expected, Eval(expr, 3, 7, 5));
+
+        [Fact]
+        public void AmplitudeIsDistanceFromPreviousRow()
+        {
+            var rows = new[] { 3f, 8f, 6f }.Select(v => new[] { new DataVector { Value = v } }).ToList();
+            var helper = new MultNumberFunctionHelper(new[] { "振幅(a,0)" }, new[] { new DataVariable("a") }, rows, null);
+            Assert.Equal(new[] { 3f, 5f, 2f }, helper.GetData().Select(r => r[0]));
+        }
+    }
+}
