@@ -33,7 +33,7 @@ namespace taltanor.CP.app
         public static string appDownUrl = "https://api.xingchen-api.example/";
         public static string onlineUrl = "https://api.xingchen-api.example/";
         public static string vipHomeUrl = "https://www.xingchen-api.example/#/login";
-        public static string apiUrl = "https://api.xingchen-api.example";
+        public static string apiUrl = System.Configuration.ConfigurationManager.AppSettings["apiUrl"] ?? "https://api.xingchen-api.example";
         public static string guanggao="星辰软件技术研发中心专注于软件研发。主打产品SSC星辰系统[本产品不含任何后期软件,无风险]]";
         public static string gwUrl = "http://www.xingchen-soft.example";
 
