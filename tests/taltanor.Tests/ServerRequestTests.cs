@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Xml.Linq;
 using ApiServer;
+using Newtonsoft.Json.Linq;
+using taltanor.lottery;
+using taltanor.Models;
 using taltanor.Security;
+using taltanor.Util;
 using Xunit;
 
 namespace taltanor.Tests
@@ -35,6 +41,25 @@ namespace taltanor.Tests
         private static XElement Get(string url)
         {
             using (var client = new HttpClient()) return XElement.Parse(client.GetStringAsync(url).Result);
+        }
+
+        /// <summary>SelectMainVModel.LoadData: the lottery list, one lottery of each AppConfig type, each code equal to its name.</summary>
+        [Fact]
+        public void LotteryListComesBackAsTheChooserReadsIt()
+        {
+            RequestModel param = RequestModel.GenerateRequest("");
+            var url = string.Format("{0}/{1}", _server.BaseUrl, "/app/index/pcLotsList" + param.parames);
+            TyResultModel info = HttpResponse.DecodeResult(HttpResponse.JsonPostRequest(param.data, url));
+            Assert.Equal("1", info.code);
+            var obj = JObject.Parse(info.data.ToString());
+            var lots = JsonHelper.JsonDe<List<VarietyModel>>(obj["lots"].ToString());
+            var types = JsonHelper.JsonDe<Dictionary<string, string>>(obj["fenlei"].ToString());
+
+            Assert.All(lots, lot => Assert.Equal(lot.Code, lot.Name));
+            Assert.All(lots, lot => Assert.True(types.ContainsKey(lot.Fenlei)));
+            Assert.All(lots, lot => Assert.True(lot.TermClycle > 0 && !string.IsNullOrEmpty(lot.Cid)));
+            Assert.Equal(new[] { LotteryType.TALTANOR, LotteryType.PK10, LotteryType.P11X5, LotteryType.K3 },
+                lots.Select(lot => Utils.GetLotteryType(lot.Code)).OrderBy(t => t));
         }
 
         /// <summary>LoginWindow.StartLogin → PreLogin → Login, with the program's hash recipes (Security.Cryptography).</summary>
