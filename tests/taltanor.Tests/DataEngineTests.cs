@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
+using taltanor.CP.app;
 using taltanor.DataEngine;
 using Xunit;
 
@@ -62,6 +64,27 @@ namespace taltanor.Tests
             var rows = new[] { 3f, 8f, 6f }.Select(v => new[] { new DataVector { Value = v } }).ToList();
             var helper = new MultNumberFunctionHelper(new[] { "振幅(a,0)" }, new[] { new DataVariable("a") }, rows, null);
             Assert.Equal(new[] { 3f, 5f, 2f }, helper.GetData().Select(r => r[0]));
+        }
+
+        [Fact]
+        public void DefaultPickCountFollowsMaximum()
+        {
+            var norms = new[] { "万", "千" }.Select(n => new LotteryDataNorm(XElement.Parse("<Norm Name='" + n + "' Expression='a' MaxValue='9' MinValue='0'/>"))).ToList();
+            var plan = XElement.Parse("<Plan Name='p' MaxValue='9' MinValue='0'/>");
+            var qh = new Extend_QHPlan();
+            qh.LoadXml(plan);
+            var dx = new Extend_DXPlan(norms);
+            dx.LoadXml(plan);
+            var hz = new Extend_HZRDDXPlan(norms);
+            hz.LoadXml(plan);
+            Assert.Equal(new[] { 6, 10, 10, 10 }, new[] { qh.DefaultDSCount, new ExtendNormPlan(plan, norms).DefaultDSCount, dx.DefaultDSCount, hz.DefaultDSCount });
+        }
+
+        [Fact]
+        public void NextTermOfDateStyleTermKeepsTheDate()
+        {
+            var info = new LotteryInfo("x", "x", null, null, LotteryArrangement.RepeatPermutation, 3, 1, 120);
+            Assert.Equal("240101046", info.GetNextDataTerm("240101045", 1));
         }
     }
 }

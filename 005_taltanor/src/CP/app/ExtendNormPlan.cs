@@ -177,11 +177,6 @@ namespace taltanor.CP.app
                 this.Description = attr.Value;
             }
 
-            attr = config.Attribute("DefaultDSCount");
-            // MaxDMSMCount is still 0 at this point in the constructor, so the fallback here is
-            // always Math.Min(10, 1/3 + 1) = 1.
-            this.DefaultDSCount = attr != null ? Convert.ToInt32(attr.Value) : Math.Min(10, (MaxDMSMCount + 1) / 3 + 1);
-
             attr = config.Attribute("DefaultCycle");
             this.DefaultCycle = attr != null ? Convert.ToInt32(attr.Value) : 3;
 
@@ -237,6 +232,9 @@ namespace taltanor.CP.app
                     this.MaxDMSMCount = l - 1;
                 }
             }
+
+            attr = config.Attribute("DefaultDSCount");
+            this.DefaultDSCount = attr != null ? Convert.ToInt32(attr.Value) : Math.Min(10, (MaxDMSMCount + 1) / 3 + 1);
         }
 
         /// <summary>
@@ -504,9 +502,7 @@ namespace taltanor.CP.app
                 dmsm.QunFaString = dmsm.PresentString;
             } else {
                 var format = "D" + a1.ToString();
-                // This branch always uses Norms.Count positions, even for 任选 plans, whose arrays
-                // only hold StandardCount entries.
-                for (int i = 0; i < Norms.Count; i++) {
+                for (int i = 0; i < (Group.Contains("任选") ? StandardCount : Norms.Count); i++) {
                     var dict = Norms[i].Map;
                     for (int j = 0; j < list.Count; j++) {
                         string valueloop = list[j][i].ToString(format);
@@ -662,11 +658,11 @@ namespace taltanor.CP.app
                 }
             }
             #endregion
-            // For DM, a hit gives 0 and a miss gives int.MaxValue. For SM, where the numbers are
+            // For DM, a hit gives int.MaxValue and a miss gives 0. For SM, where the numbers are
             // meant to be excluded, the two outcomes are swapped.
             result.Result = this.DSType == DMSMType.DM
-                ? isFind == 1 ? 0 : int.MaxValue
-                : isFind == 1 ? int.MaxValue : 0;
+                ? isFind == 1 ? int.MaxValue : 0
+                : isFind == 1 ? 0 : int.MaxValue;
 
             // Numbers with a string length of 1 or less are joined with no separator. Longer
             // numbers are padded and joined with spaces.

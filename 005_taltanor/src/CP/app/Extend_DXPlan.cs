@@ -131,10 +131,6 @@ namespace taltanor.CP.app
                 Description = attr.Value;
             }
 
-            attr = config.Attribute("DefaultDSCount");
-            // Reads MaxDMSMCount before it is set below, so unless the constructor or another path
-            // set it, this yields min(10, 1 / 3 + 1) = 1.
-            DefaultDSCount = attr != null ? Convert.ToInt32(attr.Value) : Math.Min(10, (MaxDMSMCount + 1) / 3 + 1);
             attr = config.Attribute("DefaultCycle");
             DefaultCycle = attr != null ? Convert.ToInt32(attr.Value) : 3;
             attr = config.Attribute("Index");
@@ -176,6 +172,8 @@ namespace taltanor.CP.app
                 }
                 MaxDMSMCount = count - 1;
             }
+            attr = config.Attribute("DefaultDSCount");
+            DefaultDSCount = attr != null ? Convert.ToInt32(attr.Value) : Math.Min(10, (MaxDMSMCount + 1) / 3 + 1);
         }
 
         public override string ToString()

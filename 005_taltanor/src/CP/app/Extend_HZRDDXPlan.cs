@@ -115,11 +115,6 @@ namespace taltanor.CP.app
                 Description = attribute.Value;
             }
 
-            attribute = config.Attribute("DefaultDSCount");
-            // When no default count is configured it is derived from MaxDMSMCount, which is still
-            // 0 at this point, so the fallback evaluates to Math.Min(10, 1 / 3 + 1) = 1.
-            DefaultDSCount = attribute != null ? Convert.ToInt32(attribute.Value) : Math.Min(10, (MaxDMSMCount + 1) / 3 + 1);
-
             attribute = config.Attribute("DefaultCycle");
             DefaultCycle = attribute != null ? Convert.ToInt32(attribute.Value) : 3;
 
@@ -172,6 +167,9 @@ namespace taltanor.CP.app
                     MaxDMSMCount = daxiaozhuheCount - 1;//最多定码的个数就是组合总数－1
                 }
             }
+
+            attribute = config.Attribute("DefaultDSCount");
+            DefaultDSCount = attribute != null ? Convert.ToInt32(attribute.Value) : Math.Min(10, (MaxDMSMCount + 1) / 3 + 1);
         }
         public override string ToString()
         {

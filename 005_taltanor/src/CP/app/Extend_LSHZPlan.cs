@@ -91,15 +91,13 @@ namespace taltanor.CP.app
                 {
                     float p = item;
                     string pq = p.ToString();
-                    // TryGetValue sets pq to null when the key is absent, so the padded fallback
-                    // uses a null string and fails.
                     if (nm.TryGetValue(p, out pq))
                     {
                         ls.Add(pq);
                     }
                     else
                     {
-                        ls.Add(pq.PadLeft(numLen, '0'));
+                        ls.Add(p.ToString().PadLeft(numLen, '0'));
                     }
                 }
                 ret.PresentString = ls.ToSplitString(" ");

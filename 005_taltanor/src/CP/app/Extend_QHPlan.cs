@@ -141,12 +141,6 @@ namespace taltanor.CP.app
             att = config.Attribute("Description");
             if (att != null) { Description = att.Value; }
 
-            att = config.Attribute("DefaultDSCount");
-            // This runs before MaxValue and MinValue are read below, so MaxDMSMCount still holds
-            // whatever it had before this call. On a fresh object that is 0, and the fallback
-            // default comes out as 0.
-            DefaultDSCount = att != null ? Convert.ToInt32(att.Value) : (MaxDMSMCount * 3 / 4);
-
             att = config.Attribute("DefaultCycle");
             DefaultCycle = att != null ? Convert.ToInt32(att.Value) : 3;
 
@@ -164,6 +158,9 @@ namespace taltanor.CP.app
             // Counts one less than the number of values in MinValue..MaxValue, so a full pick
             // always leaves one value out.
             MaxDMSMCount = MaxValue - MinValue;
+
+            att = config.Attribute("DefaultDSCount");
+            DefaultDSCount = att != null ? Convert.ToInt32(att.Value) : (MaxDMSMCount * 3 / 4);
 
             att = config.Attribute("QHCycle");
             // The period cycle defaults to 10 and must not be 0, since GetNormValue takes the

@@ -221,7 +221,7 @@ namespace taltanor.CP.app
                     // Negative norm values are folded to their absolute value before they reach
                     // GetNextValue.
                     normValues[i] = Math.Abs(normValues[i]);
-                    int number = planParameter.GetNextValue(i, normValues[i], data.Term, (int)Norms[i].MinValue, (int)Norms[i].MaxValue);
+                    int number = planParameter.GetNextValue(j, normValues[i], data.Term, (int)Norms[i].MinValue, (int)Norms[i].MaxValue);
 
                     {
                         // A value that is out of range or already taken is moved to the nearest

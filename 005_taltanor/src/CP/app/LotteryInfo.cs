@@ -119,13 +119,14 @@ namespace taltanor.CP.app
                         int termLen = currentTerm.Length;
                         // With format 0, a term past the cycle is clamped to TermClycle. It does
                         // not wrap around.
-                        int termNumber = Convert.ToInt32(currentTerm.Substring(0)) + count;
+                        int termNumber = Convert.ToInt32(currentTerm.Substring(termLen - MinTermStringCount)) + count;
 
                         if (termNumber <= TermClycle)
                         {
-                            // The result is padded to the input length. For example, "023" plus 1
-                            // gives "024".
-                            return currentTerm.Substring(0, 0) + termNumber.ToString().PadLeft(termLen, '0');
+                            // The last MinTermStringCount characters are the number within the
+                            // cycle and the rest is kept. For example, "240101045" plus 1 gives
+                            // "240101046".
+                            return currentTerm.Substring(0, termLen - MinTermStringCount) + termNumber.ToString().PadLeft(MinTermStringCount, '0');
                         }
                         else
                             return TermClycle.ToString();

@@ -727,7 +727,10 @@ namespace taltanor.CP.core
                     {
                         return true;
                     }
-                    return GoNextData_3b(dataMap, dataItem, groupInfo, i + 1);
+                    if (GoNextData_3b(dataMap, dataItem, groupInfo, i + 1)) { return true; }
+                    // The positions after it ran past their maximum, so this one moves up again.
+                    i++;
+                    continue;
                 }
                 dataItem[i] = dataMap[i].MinValue;
             }
@@ -748,8 +751,12 @@ namespace taltanor.CP.core
             // [0,1,9] becomes [0,2,0] and then [0,2,3].
             if (dataItem[index] <= dataItem[index - 1])
             {
-                // The new value is not compared with the position's maximum here.
                 dataItem[index] = (byte)(dataItem[index - 1] + 1);
+                if (dataItem[index] > dataMap[index].MaxValue)
+                {
+                    dataItem[index] = dataMap[index].MinValue;
+                    return false;
+                }
                 if (index == groupInfo.MaxValue)
                 {
                     return true;

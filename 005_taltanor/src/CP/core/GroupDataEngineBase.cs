@@ -296,9 +296,7 @@ namespace taltanor.CP.core
             }
             else if (splitNum == 3)
             {
-                // This is the same matching scheme with triples. A three-number entry gets no
-                // candidates here, because only counts 4 and 5 build thatRes, so it is kept only
-                // when 0 is in winnersNum.
+                // This is the same matching scheme with triples.
                 Parallel.ForEach(param, def =>
                 {
                     var thatRes = new List<List<byte>>();
@@ -323,6 +321,10 @@ namespace taltanor.CP.core
                     {
                         thatRes = newArr.Where(t => !(defc[0] != t[0] || defc[1] != t[1] || defc[2] != t[2]) || !(defc[0] != t[0] || defc[1] != t[1] || defc[3] != t[2]) || !(defc[0] != t[0] || defc[2] != t[1] || defc[3] != t[2]) || !(defc[1] != t[0] || defc[2] != t[1] || defc[3] != t[2])).ToList();
                     }
+                    if (def.Count == 3)
+                    {
+                        thatRes = newArr.Where(t => !(defc[0] != t[0] || defc[1] != t[1] || defc[2] != t[2])).ToList();
+                    }
                     if (thatRes.Count > 0)
                     {
                         var count = 0;
@@ -332,17 +334,20 @@ namespace taltanor.CP.core
                             {
                                 Interlocked.Increment(ref count);
                             }
-                            if (defc[0] == z[0] && defc[1] == z[1] && defc[3] == z[2])
+                            if (def.Count > 3)
                             {
-                                Interlocked.Increment(ref count);
-                            }
-                            if (defc[0] == z[0] && defc[2] == z[1] && defc[3] == z[2])
-                            {
-                                Interlocked.Increment(ref count);
-                            }
-                            if (defc[1] == z[0] && defc[2] == z[1] && defc[3] == z[2])
-                            {
-                                Interlocked.Increment(ref count);
+                                if (defc[0] == z[0] && defc[1] == z[1] && defc[3] == z[2])
+                                {
+                                    Interlocked.Increment(ref count);
+                                }
+                                if (defc[0] == z[0] && defc[2] == z[1] && defc[3] == z[2])
+                                {
+                                    Interlocked.Increment(ref count);
+                                }
+                                if (defc[1] == z[0] && defc[2] == z[1] && defc[3] == z[2])
+                                {
+                                    Interlocked.Increment(ref count);
+                                }
                             }
                             // The extra triples that use position 4 exist only for five-number
                             // entries. A five-number entry can have at most ten triple hits per
@@ -454,9 +459,11 @@ namespace taltanor.CP.core
                     {
                         defc = def;
                     }
-                    // Four-number patterns are only checked against five positions, so this branch
-                    // assumes five-number entries. A shorter entry would index past its end.
-                    thatRes = newArr.Where(t => !(defc[0] != t[0] || defc[1] != t[1] || defc[2] != t[2] || defc[3] != t[3]) || !(defc[0] != t[0] || defc[1] != t[1] || defc[2] != t[2] || defc[4] != t[3]) || !(defc[0] != t[0] || defc[1] != t[1] || defc[4] != t[3] || defc[3] != t[2]) || !(defc[0] != t[0] || defc[4] != t[3] || defc[2] != t[1] || defc[3] != t[2]) || !(defc[1] != t[0] || defc[4] != t[3] || defc[2] != t[1] || defc[3] != t[2])).ToList();
+                    // A four-number entry has one quad and a five-number entry has five.
+                    if (def.Count == 4)
+                        thatRes = newArr.Where(t => !(defc[0] != t[0] || defc[1] != t[1] || defc[2] != t[2] || defc[3] != t[3])).ToList();
+                    else
+                        thatRes = newArr.Where(t => !(defc[0] != t[0] || defc[1] != t[1] || defc[2] != t[2] || defc[3] != t[3]) || !(defc[0] != t[0] || defc[1] != t[1] || defc[2] != t[2] || defc[4] != t[3]) || !(defc[0] != t[0] || defc[1] != t[1] || defc[4] != t[3] || defc[3] != t[2]) || !(defc[0] != t[0] || defc[4] != t[3] || defc[2] != t[1] || defc[3] != t[2]) || !(defc[1] != t[0] || defc[4] != t[3] || defc[2] != t[1] || defc[3] != t[2])).ToList();
                     if (thatRes.Count > 0)
                     {
                         var count = 0;
@@ -466,21 +473,24 @@ namespace taltanor.CP.core
                             {
                                 Interlocked.Increment(ref count);
                             }
-                            if (defc[0] == z[0] && defc[1] == z[1] && defc[2] == z[2] && defc[4] == z[3])
+                            if (def.Count > 4)
                             {
-                                Interlocked.Increment(ref count);
-                            }
-                            if (defc[0] == z[0] && defc[1] == z[1] && defc[3] == z[2] && defc[4] == z[3])
-                            {
-                                Interlocked.Increment(ref count);
-                            }
-                            if (defc[0] == z[0] && defc[2] == z[1] && defc[3] == z[2] && defc[4] == z[3])
-                            {
-                                Interlocked.Increment(ref count);
-                            }
-                            if (defc[1] == z[0] && defc[2] == z[1] && defc[3] == z[2] && defc[4] == z[3])
-                            {
-                                Interlocked.Increment(ref count);
+                                if (defc[0] == z[0] && defc[1] == z[1] && defc[2] == z[2] && defc[4] == z[3])
+                                {
+                                    Interlocked.Increment(ref count);
+                                }
+                                if (defc[0] == z[0] && defc[1] == z[1] && defc[3] == z[2] && defc[4] == z[3])
+                                {
+                                    Interlocked.Increment(ref count);
+                                }
+                                if (defc[0] == z[0] && defc[2] == z[1] && defc[3] == z[2] && defc[4] == z[3])
+                                {
+                                    Interlocked.Increment(ref count);
+                                }
+                                if (defc[1] == z[0] && defc[2] == z[1] && defc[3] == z[2] && defc[4] == z[3])
+                                {
+                                    Interlocked.Increment(ref count);
+                                }
                             }
                         });
                         // A five-number entry has five possible quads. When winnersNum holds every

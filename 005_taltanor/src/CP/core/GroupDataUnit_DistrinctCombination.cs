@@ -47,7 +47,7 @@ namespace taltanor.CP.core
             if (_data[_index] < _dataDuring.MaxValue)
             {
                 _data[_index]++;
-                return (Next == null) ? true : Next.GoNextData_B();
+                return (Next == null) ? true : Next.GoNextData_B() || GoNextData();
             }
 
             return (Prev == null) ? false : Prev.GoNextData();
@@ -56,9 +56,11 @@ namespace taltanor.CP.core
         private bool GoNextData_B()
         {
             // A group's first position restarts at MinValue; later positions start one above their
-            // left neighbour, which keeps values strictly rising within a group.
+            // left neighbour, which keeps values strictly rising within a group. A start above
+            // MaxValue returns false, so the caller advances again.
             if (_isGroupFirst) { _data[_index] = _dataDuring.MinValue; }
             else { _data[_index] = Convert.ToByte(_data[_index - 1] + 1); }
+            if (_data[_index] > _dataDuring.MaxValue) { return false; }
             
             return (Next == null) ? true : Next.GoNextData_B();
         }

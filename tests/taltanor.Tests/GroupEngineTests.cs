@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using myDataTypeDefi;
+using taltanor.CP.app;
+using taltanor.CP.core;
+using taltanor.DataEngine;
+using taltanor.Models;
+using Xunit;
+
+namespace taltanor.Tests
+{
+    public class GroupEngineTests
+    {
+        /// <summary>Runs ExecGroup over the given entries as the group pages do, and returns what the callback gets.</summary>
+        static List<string> Kept(string condition, byte[][] entries, List<byte> pattern)
+        {
+            var vars = "abcd".Take(entries[0].Length).Select(c => new DataVariable(c.ToString())).ToArray();
+            foreach (var v in vars) v.Data = new DataVector();
+            var model = new SecondaryModel
+            {
+                cptCount = 1,
+                arrlist = new List<List<List<byte>>> { new List<List<byte>> { pattern } },
+                winnersNum = new List<List<int>> { new List<int> { 1 } },
+                splitNum = new List<int> { pattern.Count },
+                zuhao = new List<bool> { true },
+            };
+            List<List<byte>> result = null;
+            var done = new ManualResetEventSlim();
+            new GroupDataEngineBase().ExecGroup(NumberFunction.CreateFunction(condition, vars, null), vars,
+                new LotteryPlayType("test", Enumerable.Range(0, vars.Length)), new BasicDataObject<bool> { Data = true }, model,
+                (r, over, m) => { result = r; done.Set(); }, entries.Select(e => e.ToList()).ToList());
+            Assert.True(done.Wait(5000));
+            return result.Select(r => string.Concat(r)).ToList();
+        }
+
+        [Fact]
+        public void ThreeNumberEntriesMatchTriplePatternOrderFree()
+        {
+            var entries = new[] { new byte[] { 3, 2, 1 }, new byte[] { 4, 5, 6 }, new byte[] { 1, 2, 7 }, new byte[] { 1, 2, 5 }, new byte[] { 1, 2, 3 }, new byte[] { 2, 1, 3 } };
+            Assert.Equal(new[] { "123", "213", "321" }, Kept("小于(相加(a,b,c),9)", entries, new List<byte> { 1, 2, 3 }));
+        }
+
+        [Fact]
+        public void FourNumberEntriesMatchQuadPattern()
+        {
+            var entries = new[] { new byte[] { 4, 3, 2, 1 }, new byte[] { 5, 6, 7, 8 }, new byte[] { 1, 2, 3, 4 } };
+            Assert.Equal(new[] { "1234", "4321" }, Kept("1", entries, new List<byte> { 1, 2, 3, 4 }));
+        }
+
+        [Fact]
+        public void DistinctCombinationsStayInRange()
+        {
+            var data = new byte[3];
+            GroupDataUnit_DistrinctCombination current = null;
+            for (int i = 0; i < 3; i++)
+            {
+                var unit = new GroupDataUnit_DistrinctCombination(data, i, new NumberDuring(4, 0), i == 0) { Prev = current };
+                if (current != null) current.Next = unit;
+                current = unit;
+            }
+            current.InitData();
+            var all = new List<string> { string.Concat(data) };
+            while (current.GoNextData()) all.Add(string.Concat(data));
+            Assert.Equal(new[] { "012", "013", "014", "023", "024", "034", "123", "124", "134", "234" }, all);
+        }
+    }
+}
