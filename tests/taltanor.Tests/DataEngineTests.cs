@@ -86,5 +86,62 @@ namespace taltanor.Tests
             var info = new LotteryInfo("x", "x", null, null, LotteryArrangement.RepeatPermutation, 3, 1, 120);
             Assert.Equal("240101046", info.GetNextDataTerm("240101045", 1));
         }
+
+        /// <summary>Norms on the first count draw positions of the app that EngineTests starts.</summary>
+        static List<LotteryDataNorm> PositionNorms(int min, int max, int count)
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(EngineTests).TypeHandle);
+            var vars = CoreApp.Current.CurrentClient.NormManager.NewBasicNormVariables();
+            return Enumerable.Range(0, count).Select(i => new LotteryDataNorm(XElement.Parse("<Norm Name='n" + i + "' Expression='" + vars[i].Name + "' MaxValue='" + max + "' MinValue='" + min + "'/>"))).ToList();
+        }
+
+        static LotteryData Draw(int term, params int[] numbers)
+        {
+            var d = new LotteryData(10, null) { Term = term };
+            for (int i = 0; i < 10; i++) d.Data[i].Value = i < numbers.Length ? numbers[i] : i + 1;
+            return d;
+        }
+
+        static PlanParameter Param(int count)
+        {
+            var p = new PlanParameter(10) { DMSMCount = count };
+            for (int i = 0; i < p.Modulus.Length; i++) p.Modulus[i] = (byte)(i * 37 + 11);
+            return p;
+        }
+
+        [Fact]
+        public void ExtendNormPlanScoresDrawnTupleAsHit()
+        {
+            var plan = new ExtendNormPlan(XElement.Parse("<Plan Name='p' DSType='0'/>"), PositionNorms(1, 10, 2));
+            var dmsm = new DMSMObject { ActualValue = new List<int[]> { new[] { 3, 4 } } };
+            Assert.Equal(int.MaxValue, plan.CheckDMSMCorrection(Draw(1, 3, 4), dmsm).Result);
+            Assert.Equal(0, plan.CheckDMSMCorrection(Draw(1, 4, 3), dmsm).Result);
+        }
+
+        [Fact]
+        public void ExtendNormPlanRenxuanWithTwoDigitNumbers()
+        {
+            var plan = new ExtendNormPlan(XElement.Parse("<Plan Name='p' Group='任选二' StandardCount='2'/>"), PositionNorms(1, 10, 3));
+            Assert.Equal(4, plan.GetDMSM(Draw(1, 3, 4, 5), Param(2)).ValueList.Count);
+        }
+
+        [Fact]
+        public void HistoryPlanShowsValuesMissingFromMap()
+        {
+            LotteryDataNorm.LoadMaps(XElement.Parse("<Maps><Map Name='m'><Item Key='1' Value='one'/></Map></Maps>"));
+            var norm = PositionNorms(0, 9, 1)[0];
+            norm.MapName = "m";
+            Assert.Equal("0 one", new Extend_LSHZPlan(norm).GetDMSM(Draw(1, 1), Param(2)).PresentString);
+        }
+
+        [Fact]
+        public void ConsecutivePlanDrawsEachPickFromItsOwnIndex()
+        {
+            var plan = new LXDSPlan(PositionNorms(0, 9, 1));
+            plan.LoadXml(XElement.Parse("<Plan Name='p' Count='1'/>"));
+            var picks = ((List<List<int>>)plan.GetDMSM(Draw(7, 3), Param(3)).ActualValue)[0];
+            var p = Param(3);
+            Assert.Equal(Enumerable.Range(0, 3).Select(j => p.GetNextValue(j, 3, 7, 0, 9)).OrderBy(x => x), picks.OrderBy(x => x));
+        }
     }
 }
