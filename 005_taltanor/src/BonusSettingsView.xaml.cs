@@ -1,7 +1,4 @@
-using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Animation;
-using taltanor.CP.core;
 using taltanor.myThemes;
 
 namespace taltanor

@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Controls;
 
 namespace taltanor
@@ -9,7 +8,7 @@ namespace taltanor
     public partial class DoublingView : UserControl
     {
         /// <summary>
-        /// Two checkboxes only; this control has no code behind.
+        /// 倍投计算，绑定 DoublingVModel
         /// </summary>
         public DoublingView()
         {

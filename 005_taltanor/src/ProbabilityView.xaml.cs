@@ -1,16 +1,11 @@
-using System.Windows;
 using System.Windows.Controls;
-using taltanor.CP.app;
-using taltanor.CP.core;
-using myDataTypeDefi;
-using taltanor.CP;
 
 namespace taltanor
 {
     public partial class ProbabilityView : UserControl
     {
         /// <summary>
-        /// Only loads the XAML; the view has no code-behind behavior.
+        /// 三个概率计算器，绑定 ProbabilityVModel
         /// </summary>
         public ProbabilityView()
         {

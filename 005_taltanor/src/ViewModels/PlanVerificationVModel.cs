@@ -1,6 +1,4 @@
 using taltanor.Models;
-using taltanor.myThemes;
-using taltanor.Util;
 using System.Windows;
 
 namespace taltanor.ViewModels
