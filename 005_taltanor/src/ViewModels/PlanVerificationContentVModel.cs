@@ -135,8 +135,8 @@ namespace taltanor.ViewModels
             }
             double bonus;
             CoreApp.Current.Bonus.TryGetValue(planName, out bonus);
-            var rows = Verify(dataSource.Skip(Math.Max(0, dataSource.Count - VerifyCount)).Select(x => x.Data.Select(v => (int)v.Value).ToArray()).ToList(), bonus);
             int first = Math.Max(0, dataSource.Count - VerifyCount);
+            var rows = Verify(dataSource.Skip(first).Select(x => x.Data.Select(v => (int)v.Value).ToArray()).ToList(), bonus);
             var planQunFa = CoreApp.Current.CurrentClient.PlanQunFaFormatManager;
             var list = new List<PlanVerificationModel>();
             foreach (var row in rows)
