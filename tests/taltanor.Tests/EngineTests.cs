@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using myDataTypeDefi;
+using taltanor.CP;
 using taltanor.CP.app;
 using taltanor.CP.core;
 using taltanor.DataEngine;
@@ -37,12 +39,20 @@ namespace taltanor.Tests
             public override XElement GetNormConfig(int serviceState) { return Load("NormConfig_" + lottery.Utils.GetLotteryType(Public.cName)); }
         }
 
+        /// <summary>Runs what the app posts to the WPF dispatcher at once, and plays no sound.</summary>
+        class SyncApp : LotteryApp
+        {
+            public override void Invoke(Delegate action) { action.DynamicInvoke(); }
+            public override void PlayNewNumbersSound() { }
+            public override void PlayDingdongSound() { }
+        }
+
         static LotteryApp StartApp()
         {
             Public.cName = "bjpk10";
             AppLinker.Current = new DiskLinker();
             CoreApp.VarietyModels = new List<VarietyModel> { new VarietyModel { Code = "bjpk10", Name = "bjpk10", TermClycle = 179, Type = "pk10" } };
-            var app = new LotteryApp();
+            var app = new SyncApp();
             CoreApp.Current = app;
             // LoadData and Login need the desktop runtime (ConfigurationManager, WinForms); the
             // lottery infos and the client are joined to the app as they do.
@@ -52,6 +62,8 @@ namespace taltanor.Tests
             typeof(CoreApp).GetProperty("CurrentClient").SetValue(app, client);
             typeof(CoreClient).GetProperty("UserLotterySettings").SetValue(client, new SettingManager(Path.GetTempFileName(), true));
             typeof(CoreClient).GetProperty("NormManager").SetValue(client, NewManager("PK10"));
+            typeof(CoreClient).GetProperty("DataManager").SetValue(client, new LotteryDataSourceManager());
+            typeof(CoreClient).GetProperty("CloudPlanManager").SetValue(client, new LotteryCloudPlanManager());
             return app;
         }
 
@@ -126,6 +138,74 @@ namespace taltanor.Tests
             Assert.Equal(0, refused.Result);
             Assert.Equal("百位", refused.Remarks);
             Assert.Equal(1, nm.CheckExpForPlayType("在(前二和值,1,2)", front2).Result);
+        }
+            /// <summary>DataViewWindow → DataEditWindow / 删除: an older draw edited and one deleted reach DataSource, SaveData and LoadData.</summary>
+        [Fact]
+        public void EditedAndDeletedDrawsReachDataSourceAndSurviveSaveAndLoad()
+        {
+            var dm = new LotteryDataSourceManager();
+            dm.ImportData("240101001\t1,2,3,4,5,6,7,8,9,10\t2024-01-01 09:00:00\r\n240101002\t2,1,3,4,5,6,7,8,9,10\t2024-01-01 09:05:00\r\n"
+                + "240101003\t3,1,2,4,5,6,7,8,9,10\t2024-01-01 09:10:00", new[] { "\t" }, new[] { "," }, false);
+            Assert.Equal(1, dm.EditData(Draw(240101001, null, 10, 9, 8, 7, 6, 5, 4, 3, 2, 1)).Result);
+            Assert.Equal(1, dm.DeleteData(240101002).Result);
+            dm.SaveData();
+            var loaded = new LotteryDataSourceManager();
+            typeof(LotteryDataSourceManager).GetMethod("LoadData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(loaded, null);
+            File.Delete(dm.DataPath);
+            foreach (var m in new[] { dm, loaded })
+            {
+                Assert.Equal(new[] { 240101001, 240101003 }, m.DataSource.Select(x => x.Term));
+                Assert.Equal(10, m.DataSource[0].Data[0].Value);
+            }
+        }
+
+        /// <summary>CloudPlanPage: the getud list, then the chosen plan through CoreClient.UpdateCloudPlan's callback into LotteryCloudPlanManager.</summary>
+        [Fact]
+        public void CloudPlanListAndChosenPlanDataComeFromGetud()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var server = new ApiServer.StandInServer(Path.Combine(AppContext.BaseDirectory, "ApiData.json"), port);
+            server.Start();
+            try
+            {
+                var http = new System.Net.Http.HttpClient();
+                Func<string, XElement> get = url => XElement.Parse(http.GetStringAsync(url).Result);
+                string vip = server.BaseUrl + "/vip", pwd = taltanor.Security.Cryptography.EncryptSHA256("demo123");
+                var pre = get(vip + "?Action=PreLogin6&Service=PK10&UserName=demo&SafeSign=" + taltanor.Security.Cryptography.EncryptSHA256("PK10demo" + pwd)).Element("Data");
+                var client = App.CurClient;
+                client.SessionID = pre.Attribute("SessionID").Value;
+                client.SessionCode = taltanor.Security.Cryptography.EncryptSHA256(pre.Attribute("SessionCode").Value + pwd);
+                get(vip + "?Action=Login&Service=PK10&SessionID=" + client.SessionID + "&SafeSign=" + taltanor.Security.Cryptography.EncryptSHA256("PK10" + client.SessionID + client.SessionCode));
+                App.ActualServiceUrl = vip;
+                Public.apiUrl = server.BaseUrl;
+                Public.cid = "2";
+
+                string query = "Action=getud&Service=PK10&SessionID=" + client.SessionID + "&Type=bjpk10&PageIndex=1&PageSize=50";
+                var list = get(vip + "?" + query + "&Sign=" + taltanor.Security.Cryptography.EncryptSHA256(query + client.SessionCode)).Element("UserDiggInfos");
+                var plan = new UserDiggInfo();
+                plan.LoadXml(list.Elements().Single());
+                Assert.Equal("demo-冠军定位", plan.Title);
+
+                ObjectResult result = null;
+                client.CloudPlanManager.SetNewCloudPlan(plan.UserName);
+                client.UpdateCloudPlan(r => result = r);
+                Assert.Equal(1, result.Result);
+                Assert.Equal(CloudPlanState.Unauthorized, client.CloudPlanManager.State);
+                Assert.NotEmpty(client.DataManager.DataSource);
+
+                server.SetServiceState("demo", 2);
+                client.UpdateCloudPlan(r => result = r);
+                Assert.Equal(CloudPlanState.Norm, client.CloudPlanManager.State);
+                Assert.Equal("冠军定位：01 03 05 07 09", client.CloudPlanManager.PlanData);
+            }
+            finally
+            {
+                server.Stop();
+                File.Delete(App.CurClient.DataManager.DataPath);
+            }
         }
     }
 }

@@ -452,7 +452,8 @@ namespace taltanor.CP.app
 
         private void ClientTimerTick(object stata)
         {
-            if (_clientTimer == null)
+            // 关闭了自动更新数据时，定时器不再取开奖数据
+            if (_clientTimer == null || !AutoUpdateData)
             {
                 return;
             }
@@ -460,13 +461,65 @@ namespace taltanor.CP.app
         }
 
         /// <summary>
-        /// Both arguments are ignored. Every update request, whatever its type, performs the same
-        /// draw-list fetch and import.
+        /// Every update request fetches and imports the draw list; a cloud-plan request (questType
+        /// 2) then fetches the current cloud plan's data. The callback, when given, gets the result
+        /// on the caller's thread. A failed draw fetch asked for by a caller (questType not 0)
+        /// raises DataUpdateError; the timer's own fetches stay silent.
         /// </summary>
         private void CheckAppState(Action<ObjectResult> callback = null, int questType = 0)
         {
             var msg = GetDrawList(Public.cid);
             DownloadStringCompleted(msg);
+            ObjectResult result = (msg != null && msg.code == "1") ? new ObjectResult(1) : new ObjectResult(0, null, msg == null ? "开奖数据获取失败，请检查网络连接！" : "开奖数据获取失败：" + msg.msg);
+            if (result.Result != 1 && questType != 0)
+            {
+                DataManager.RaiseDataUpdateError(result.Remarks);
+            }
+            if (questType == 2)
+            {
+                result = GetCloudPlanData();
+            }
+            if (callback != null)
+            {
+                callback(result);
+            }
+        }
+
+        /// <summary>
+        /// 从登录服务(getud)取当前云端计划的数据，交给云端计划管理器
+        /// </summary>
+        private ObjectResult GetCloudPlanData()
+        {
+            try
+            {
+                // The query is signed as CloudPlanPage signs its list request: SHA-256 of the
+                // query text followed by the session code.
+                StringBuilder action = new StringBuilder();
+                action.Append("Action=getud&Service=").Append(CoreApp.Current.ServiceID)
+                    .Append("&SessionID=").Append(SessionID)
+                    .Append("&Type=").Append(CoreApp.Current.CurrentLotteryInfo.ID)
+                    .Append("&PageIndex=1&PageSize=1&PlanName=").Append(CloudPlanManager.PlanName)
+                    .Append("&randmoncode=").Append(Guid.NewGuid());
+                var sign = taltanor.Security.Cryptography.EncryptSHA256(action + SessionCode);
+                using (WebClient client = new WebClient() { Encoding = CoreApp.Current.ServiceEncoding })
+                {
+                    XElement xRoot = XElement.Parse(client.DownloadString(CoreApp.Current.ActualServiceUrl + "?" + action + "&Sign=" + sign));
+                    if (xRoot.Attribute("Result").Value != "1")
+                    {
+                        return new ObjectResult(0, null, xRoot.Attribute("Remark").Value);
+                    }
+                    var xPlanData = xRoot.Element("PlanData");
+                    if (xPlanData != null)
+                    {
+                        CloudPlanManager.UpdateCloudPlan(xPlanData);
+                    }
+                    return new ObjectResult(1);
+                }
+            }
+            catch (Exception ex)
+            {
+                return new ObjectResult(0, null, ex.Message);
+            }
         }
 
         public bool RefushData()
@@ -534,7 +587,7 @@ namespace taltanor.CP.app
             // catch below.
             if (Public.isOne && sender.code != "1")
             {
-                var local_xml_path = System.Windows.Forms.Application.StartupPath + "\\data\\" + CoreApp.Current.CurrentLotteryInfo.ID + "_data.xml";
+                var local_xml_path = DataManager.DataPath;
                 if (File.Exists(local_xml_path))
                 {
 

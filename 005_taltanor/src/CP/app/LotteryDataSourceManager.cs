@@ -36,8 +36,9 @@ namespace taltanor.CP.app
         public string DataPath
         {
             // The file name is keyed by the current lottery's ID, so each lottery keeps its own
-            // data file under the data folder beside the executable.
-            get { return System.Windows.Forms.Application.StartupPath + @"\data\" + CoreApp.Current.CurrentLotteryInfo.ID + "_data.xml"; }
+            // data file under the data folder beside the executable (the folder the settings files
+            // of CoreClient.InitClient use).
+            get { return AppDomain.CurrentDomain.BaseDirectory + @"data\" + CoreApp.Current.CurrentLotteryInfo.ID + "_data.xml"; }
         }
 
         /// <summary>
@@ -392,7 +393,7 @@ namespace taltanor.CP.app
                 }
                 if (_innerDataSource.Count > 0)
                     _innerDataSource[0].PrevData = null;
-                RaiseDataChanged();
+                RaiseDataChanged(true);
 
                 result.Result = 1;
                 result.Remarks = "开奖数据新增成功。";
@@ -423,9 +424,8 @@ namespace taltanor.CP.app
                 {
                     oldData.Data[i].Value = newData.Data[i].Value;
                 }
-                // LatestDataTerm is unchanged here, so RaiseDataChanged does not rebuild
-                // DataSource, and an edit alone does not reach the public snapshot.
-                RaiseDataChanged();
+                // The newest term may be unchanged, so the snapshot is rebuilt regardless.
+                RaiseDataChanged(true);
 
                 result.Result = 1;
                 result.Remarks = "开奖数据修改成功。";
@@ -470,7 +470,7 @@ namespace taltanor.CP.app
                 }
 
                 _innerDataSource.Remove(delData);
-                RaiseDataChanged();
+                RaiseDataChanged(true);
 
                 result.Result = 1;
                 result.Remarks = "开奖数据删除成功。";
@@ -513,7 +513,7 @@ namespace taltanor.CP.app
 
                 ObjectResult result = new ObjectResult();
                 // A single change event is raised after the whole batch, not one per term.
-                RaiseDataChanged();
+                RaiseDataChanged(true);
 
                 result.Result = 1;
                 result.Remarks = "开奖数据删除成功。";
@@ -581,9 +581,24 @@ namespace taltanor.CP.app
         }
 
         /// <summary>
+        /// 触发数据更新失败事件，Param 的最后一项是失败说明
+        /// </summary>
+        internal void RaiseDataUpdateError(string remarks)
+        {
+            CoreApp.Current.Invoke(() =>
+                {
+                    if (DataUpdateError != null)
+                    {
+                        DataUpdateError(this, new CSEventArgs(remarks));
+                    }
+                });
+        }
+
+        /// <summary>
         /// 触发数据已改变事件
         /// </summary>
-        private void RaiseDataChanged()
+        /// <param name="force">编辑、删除或插入旧数据时为true：最新期号不变也要重建数据源</param>
+        private void RaiseDataChanged(bool force = false)
         {
             // Without a running app, no snapshot is built, and LatestDataTerm and DataSource are
             // left as they were.
@@ -609,9 +624,9 @@ namespace taltanor.CP.app
             List<LotteryData> tsts = new List<LotteryData>(_innerDataSource.Count);
             if (_innerDataSource != null)
             {
-                // DataSource is only rebuilt when the newest term changes. Edits or deletions that
-                // keep the same last term do not refresh the snapshot.
-                if (_innerDataSource[_innerDataSource.Count - 1].Term != this.LatestDataTerm)
+                // An import rebuilds DataSource only when the newest term changes; new, edited
+                // and deleted draws force the rebuild.
+                if (force || _innerDataSource[_innerDataSource.Count - 1].Term != this.LatestDataTerm)
                 {
                     // Listeners get a fresh, deep-copied chain. Later changes to the inner list
                     // therefore do not alter the DataSource they hold.
