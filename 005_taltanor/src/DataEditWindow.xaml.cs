@@ -155,7 +155,7 @@ namespace taltanor
                 int term = (int)NumberEditor_DataTerm.Value;
                 // The value count follows the number of editors, so it includes the extra
                 // positions.
-                LotteryData lotteryData = new LotteryData(DataEditContainer.Children.Count);
+                LotteryData lotteryData = new LotteryData(DataEditContainer.Children.Count, null);
                 lotteryData.Term = term;
                 // A new record is stamped with the current time; an edited record keeps its
                 // original date.
@@ -188,7 +188,7 @@ namespace taltanor
 
                 //保存开奖数据
                 int term = (int)NumberEditor_DataTerm.Value;
-                LotteryData lotteryData = new LotteryData(DataEditContainer.Children.Count);
+                LotteryData lotteryData = new LotteryData(DataEditContainer.Children.Count, null);
                 lotteryData.Term = term;
                 lotteryData.TermDate = _sourceData.TermDate;
                 for (int i = 0; i < lotteryData.Data.Length; i++)
