@@ -587,7 +587,7 @@ namespace taltanor.CP.app
             // catch below.
             if (Public.isOne && sender.code != "1")
             {
-                var local_xml_path = DataManager.DataPath;
+                var local_xml_path = System.Windows.Forms.Application.StartupPath + "\\data\\" + CoreApp.Current.CurrentLotteryInfo.ID + "_data.xml";
                 if (File.Exists(local_xml_path))
                 {
 

@@ -36,9 +36,8 @@ namespace taltanor.CP.app
         public string DataPath
         {
             // The file name is keyed by the current lottery's ID, so each lottery keeps its own
-            // data file under the data folder beside the executable (the folder the settings files
-            // of CoreClient.InitClient use).
-            get { return AppDomain.CurrentDomain.BaseDirectory + @"data\" + CoreApp.Current.CurrentLotteryInfo.ID + "_data.xml"; }
+            // data file under the data folder beside the executable.
+            get { return System.Windows.Forms.Application.StartupPath + @"\data\" + CoreApp.Current.CurrentLotteryInfo.ID + "_data.xml"; }
         }
 
         /// <summary>
