@@ -556,7 +556,7 @@ namespace taltanor
         {
             if (CurrentNorm != null)
             {
-                _functionHelper = new NumberFunctionHelper(CoreApp.CurApp.CurClient.NormManager.GetActualExpression(CurrentNorm), _variables, this._sourceData);
+                _functionHelper = new NumberFunctionHelper(CoreApp.CurApp.CurClient.NormManager.GetActualExpression(CurrentNorm), _variables, this._sourceData, null);
                 _normData = _functionHelper.GetData();
             }
             else

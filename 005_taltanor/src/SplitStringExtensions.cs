@@ -17,6 +17,14 @@ namespace taltanor
         }
 
         /// <summary>
+        /// 非泛型序列（如ListBox.SelectedItems）各项的字符串以分隔符连接
+        /// </summary>
+        public static string ToSplitString(this System.Collections.IEnumerable source, string split)
+        {
+            return source.Cast<object>().ToSplitString(split);
+        }
+
+        /// <summary>
         /// 各项补零到指定宽度后以分隔符连接，如宽度2时3,12为"03,12"
         /// </summary>
         public static string ToSplitNumberString<T>(this IEnumerable<T> source, int width, string split = ",")

@@ -66,6 +66,7 @@ namespace taltanor.CP.app
 
             _variableNames = config.Element("Variables").Elements("Variable").Select(x => x.Attribute("Name").Value).ToList();
             _norms = config.Element("Norms").Elements("Norm").Select(x => new LotteryDataNorm(x)).ToList();
+            _norms.AddRange(ExtendElement("Norms").Elements("Norm").Select(x => new LotteryDataNorm(x)).Where(x => GetNorm(x.Name) == null));
             PlayTypes = config.Element("PlayTypes").Elements("PlayType").Select(x => new LotteryPlayType(
                 x.Attribute("Name").Value,
                 x.Attribute("NumberIndexs").Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(n => Convert.ToInt32(n)),
@@ -421,6 +422,79 @@ namespace taltanor.CP.app
             _plans.Remove(plan);
             if (PlansCollectionChanged != null)
                 PlansCollectionChanged(this, EventArgs.Empty);
+            return result;
+        }
+
+        #endregion
+
+        #region 自定义指标
+
+        /// <summary>
+        /// 保存自定义指标，同名的自定义指标被替换；指标代码须能计算且不能循环引用。成功时Result为0，Data为新指标
+        /// </summary>
+        public ObjectResult SaveCustomNorm(LotteryDataNorm norm)
+        {
+            LotteryDataNorm old = GetNorm(norm.Name);
+            if ((old != null && old.Group != LotteryDataNorm.CUSTOMGROUP) || _variableNames.Contains(norm.Name))
+            {
+                return new ObjectResult(1, null, "此指标名称已被系统预置指标占用，请另外设置名称。");
+            }
+            ObjectResult check = CheckNormCode(norm.Expression);
+            if (check.Result != ResultCode.计算出指标)
+            {
+                return new ObjectResult(1, null, check.Remarks + "：" + check.Data);
+            }
+            try
+            {
+                // 从本指标开始展开，引用回本指标时报循环引用
+                ExpandExpression(norm.Expression, new List<string>() { norm.Name }, new List<string>());
+            }
+            catch (DataEngineException e)
+            {
+                return new ObjectResult(1, null, e.GetStackErrorInfo());
+            }
+            norm.Group = LotteryDataNorm.CUSTOMGROUP;
+            norm.DependencyNormNames = (List<string>)check.Data;
+
+            XElement norms = ExtendElement("Norms");
+            norms.Elements("Norm").Where(x => x.Attribute("Name").Value == norm.Name).Remove();
+            norms.Add(norm.ToXml());
+            ObjectResult result = SaveExtendConfig();
+            if (result.Result != 0)
+            {
+                return result;
+            }
+            _norms.Remove(old);
+            _norms.Add(norm);
+            if (NormsCollectionChanged != null)
+                NormsCollectionChanged(this, EventArgs.Empty);
+            return new ObjectResult(0, norm);
+        }
+
+        /// <summary>
+        /// 删除自定义指标；被其他指标或自定义计划使用时不能删除。成功时Result为0
+        /// </summary>
+        public ObjectResult DeleteCustomNorm(LotteryDataNorm norm)
+        {
+            if (norm.Group != LotteryDataNorm.CUSTOMGROUP)
+            {
+                return new ObjectResult(1, null, "系统预置指标不能删除。");
+            }
+            LotteryDataNorm user = _norms.FirstOrDefault(x => x.DependencyNormNames != null && x.DependencyNormNames.Contains(norm.Name));
+            XElement plan = ExtendElement("Plans").Elements("Plan").FirstOrDefault(x => x.Attribute("Norms") != null && x.Attribute("Norms").Value.Split(',').Contains(norm.Name));
+            if (user != null || plan != null)
+            {
+                return new ObjectResult(1, null, "此指标正被" + (user != null ? "指标“" + user.Name : "计划“" + plan.Attribute("Name").Value) + "”使用，不能删除。");
+            }
+            ExtendElement("Norms").Elements("Norm").Where(x => x.Attribute("Name").Value == norm.Name).Remove();
+            ObjectResult result = SaveExtendConfig();
+            if (result.Result != 0)
+            {
+                return result;
+            }
+            _norms.Remove(norm);
+            if (NormsCollectionChanged != null)
+                NormsCollectionChanged(this, EventArgs.Empty);
             return result;
         }
 
