@@ -30,6 +30,7 @@ namespace taltanor
         public DataPlanPage()
         {
             InitializeComponent();
+            drawInfoView.RefreshInfo();
             LoadPlanTree();
         }
 
