@@ -688,7 +688,7 @@ namespace taltanor
         {
             ObjectResult or = new ObjectResult(0);
             // xuanhaoItems is not read below.
-            List<string> xuanhaoItems = CoreApp.Current.CurrentLotteryInfo.NumberGroups;
+            var xuanhaoItems = CoreApp.Current.CurrentLotteryInfo.NumberGroups;
 
             List<string> arrCountResult = new List<string>();
             List<Tuple<List<string>, ToggleButton, CheckBox>> arr = new List<Tuple<List<string>, ToggleButton, CheckBox>>();

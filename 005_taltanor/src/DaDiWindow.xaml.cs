@@ -210,7 +210,7 @@ namespace taltanor
                 return;
             }
 
-            // The comparison runs on a thread-pool thread through the delegate's BeginInvoke. The
+            // The comparison runs on a thread-pool thread through Task.Run. The
             // UI is only touched again inside Dispatcher.BeginInvoke, since WPF controls may only
             // be used on their own thread.
             var action = new Action(delegate
@@ -238,7 +238,7 @@ namespace taltanor
             // The indicator is switched on before the worker starts and switched off only in the
             // dispatcher callback, once the result has been shown.
             this.ProgressIndicatorMain.IsIndicating = true;
-            action.BeginInvoke(null, null);
+            System.Threading.Tasks.Task.Run(action);
         }
 
         /// <summary>
@@ -286,7 +286,7 @@ namespace taltanor
             });
 
             this.ProgressIndicatorMain.IsIndicating = true;
-            action.BeginInvoke(null, null);
+            System.Threading.Tasks.Task.Run(action);
         }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace taltanor
             });
 
             this.ProgressIndicatorMain.IsIndicating = true;
-            action.BeginInvoke(null, null);
+            System.Threading.Tasks.Task.Run(action);
         }
 
         /// <summary>
@@ -375,7 +375,7 @@ namespace taltanor
             });
 
             this.ProgressIndicatorMain.IsIndicating = true;
-            action.BeginInvoke(null, null);
+            System.Threading.Tasks.Task.Run(action);
         }
 
         /// <summary>
