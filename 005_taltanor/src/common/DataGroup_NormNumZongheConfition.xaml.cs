@@ -3,45 +3,20 @@
 namespace taltanor.common {
     using System;
     using System.Collections.Generic;
-    using System.Diagnostics;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
-    using System.Windows.Ink;
-    using System.Windows.Media.Animation;
     using System.Xml.Linq;
     using taltanor.CP.core;
     using taltanor.CP.app;
-    using myDataTypeDefi;
-    using myThemes;
     using System.Text;
-    using System.Windows.Forms;
     
     
     /// <summary>
     /// DataGroup_NormNumZongheConfition
     /// </summary>
-    public class DataGroup_NormNumZongheConfition : System.Windows.Controls.UserControl, taltanor.CP.core.IGroupCondition, System.Windows.Markup.IComponentConnector {
+    public partial class DataGroup_NormNumZongheConfition : System.Windows.Controls.UserControl, taltanor.CP.core.IGroupCondition {
         
-        #pragma warning disable 649
-        internal System.Windows.Controls.Border topborder;
-        
-        internal System.Windows.Controls.TextBlock PiPeiName;
-        
-        internal System.Windows.Controls.Border topborder2;
-        
-        internal System.Windows.Controls.Primitives.ToggleButton ToggleButtonSha;
-        
-        internal System.Windows.Controls.WrapPanel tiaojianPanel;
-        
-        internal System.Windows.Controls.Primitives.ToggleButton wanwei;
-        
-        internal System.Windows.Controls.WrapPanel valuePanel;
-        
-        internal taltanor.myThemes.ImageButton CloseButton;
-
-        #pragma warning restore 649
-        private bool _contentLoaded;
 
         public static Dictionary<int, string> GroupLuoJiMap { get; private set; }
 
@@ -163,6 +138,8 @@ namespace taltanor.common {
             str.Append(this.Value);
             str.Append("),");
             str.Remove(str.Length - 1, 1);
+            if (this.ExpressionType == ConditionType.Exclude)
+                str.Append(")");
             return new ConditionExpData(1, str.ToString(), null);
         }
 
@@ -208,189 +185,6 @@ namespace taltanor.common {
 
         private void CloseButton_Click(object sender, RoutedEventArgs e) {
             this.Reset();
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (this._contentLoaded) {
-                return;
-            }
-            this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/taltanor;component/common/datagroup_normnumzongheconfition.xaml", System.UriKind.Relative);
-            
-            #line 1 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.topborder = ((System.Windows.Controls.Border)(target));
-            return;
-            case 2:
-            this.PiPeiName = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 3:
-            this.topborder2 = ((System.Windows.Controls.Border)(target));
-            return;
-            case 4:
-            this.ToggleButtonSha = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-            
-            #line 201 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            this.ToggleButtonSha.Click += new System.Windows.RoutedEventHandler(this.ToggleButtonSha_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 5:
-            this.tiaojianPanel = ((System.Windows.Controls.WrapPanel)(target));
-            return;
-            case 6:
-            this.wanwei = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-            
-            #line 216 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            this.wanwei.Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 7:
-            
-            #line 238 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 8:
-            
-            #line 247 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 9:
-            
-            #line 256 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 10:
-            
-            #line 265 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 11:
-            this.valuePanel = ((System.Windows.Controls.WrapPanel)(target));
-            return;
-            case 12:
-            
-            #line 300 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 13:
-            
-            #line 308 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 14:
-            
-            #line 316 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 15:
-            
-            #line 324 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 16:
-            
-            #line 332 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 17:
-            
-            #line 340 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 18:
-            
-            #line 348 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 19:
-            
-            #line 356 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 20:
-            
-            #line 364 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 21:
-            
-            #line 372 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            ((System.Windows.Controls.Primitives.ToggleButton)(target)).Click += new System.Windows.RoutedEventHandler(this.ToggleButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 22:
-            this.CloseButton = ((taltanor.myThemes.ImageButton)(target));
-            
-            #line 377 "..\..\..\common\DataGroup_NormNumZongheConfition.xaml"
-            this.CloseButton.Click += new System.Windows.RoutedEventHandler(this.CloseButton_Click);
-            
-            #line default
-            #line hidden
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

@@ -3,20 +3,14 @@
 namespace taltanor.common {
     using System;
     using System.Collections.Generic;
-    using System.Diagnostics;
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
-    using System.Windows.Documents;
-    using System.Windows.Ink;
-    using System.Windows.Media.Animation;
     using System.Xml.Linq;
     using System.IO;
     using taltanor.CP.core;
     using taltanor.CP.app;
-    using myDataTypeDefi;
-    using myThemes;
     using System.Text.RegularExpressions;
     using System.Text;
     using System.Windows.Forms;
@@ -25,25 +19,8 @@ namespace taltanor.common {
     /// <summary>
     /// DataGroup_PinJieCondition
     /// </summary>
-    public class DataGroup_PinJieCondition : System.Windows.Controls.UserControl, taltanor.CP.core.IGroupCondition, System.Windows.Markup.IComponentConnector {
+    public partial class DataGroup_PinJieCondition : System.Windows.Controls.UserControl, taltanor.CP.core.IGroupCondition {
         
-        #pragma warning disable 649
-        internal System.Windows.Controls.Grid header;
-        
-        internal System.Windows.Controls.TextBlock PiPeiName;
-        
-        internal System.Windows.Controls.TextBlock Count1;
-        
-        internal System.Windows.Controls.Button Button_2_Import;
-        
-        internal System.Windows.Controls.Primitives.ToggleButton ToggleButtonSha;
-        
-        internal System.Windows.Controls.CheckBox ToggleButtonZu;
-        
-        internal taltanor.myThemes.TextEditor TextEditor_2;
-
-        #pragma warning restore 649
-        private bool _contentLoaded;
 
         private string _ConditionTitle;
         private int splitNum = 2;
@@ -449,104 +426,6 @@ namespace taltanor.common {
         private void ToggleButtonSha_Click_1(object sender, RoutedEventArgs e)
         {
             this._needUpdateExpression = true;
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (this._contentLoaded) {
-                return;
-            }
-            this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/taltanor;component/common/datagroup_pinjiecondition.xaml", System.UriKind.Relative);
-            
-            #line 1 "..\..\..\common\DataGroup_PinJieCondition.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.header = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 2:
-            this.PiPeiName = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 3:
-            this.Count1 = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 4:
-            this.Button_2_Import = ((System.Windows.Controls.Button)(target));
-            
-            #line 108 "..\..\..\common\DataGroup_PinJieCondition.xaml"
-            this.Button_2_Import.Click += new System.Windows.RoutedEventHandler(this.Button_2_Import_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 5:
-            this.ToggleButtonSha = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-            
-            #line 159 "..\..\..\common\DataGroup_PinJieCondition.xaml"
-            this.ToggleButtonSha.Click += new System.Windows.RoutedEventHandler(this.ToggleButtonSha_Click_1);
-            
-            #line default
-            #line hidden
-            return;
-            case 6:
-            this.ToggleButtonZu = ((System.Windows.Controls.CheckBox)(target));
-            
-            #line 169 "..\..\..\common\DataGroup_PinJieCondition.xaml"
-            this.ToggleButtonZu.Click += new System.Windows.RoutedEventHandler(this.ToggleButtonSha_Click_1);
-            
-            #line default
-            #line hidden
-            return;
-            case 7:
-            
-            #line 192 "..\..\..\common\DataGroup_PinJieCondition.xaml"
-            ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.Button_Click_2);
-            
-            #line default
-            #line hidden
-            return;
-            case 8:
-            
-            #line 187 "..\..\..\common\DataGroup_PinJieCondition.xaml"
-            ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.Button_Click_1);
-            
-            #line default
-            #line hidden
-            return;
-            case 9:
-            
-            #line 182 "..\..\..\common\DataGroup_PinJieCondition.xaml"
-            ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.Button_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 10:
-            this.TextEditor_2 = ((taltanor.myThemes.TextEditor)(target));
-            
-            #line 175 "..\..\..\common\DataGroup_PinJieCondition.xaml"
-            this.TextEditor_2.TextChanged += new System.Windows.Controls.TextChangedEventHandler(this.TextEditor_2_TextChanged);
-            
-            #line default
-            #line hidden
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }
