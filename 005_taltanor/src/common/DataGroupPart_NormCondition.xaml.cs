@@ -661,8 +661,9 @@ namespace taltanor.common
         {
             foreach (ToggleButton i in WrapPanel_Number.Children)
             {
-               // This parses the button label as a number. It works on the first row only.
-               int a= Convert.ToInt32(i.Content);
+               // The button's value is its key in _buttons (a Map label is not a number). It works
+               // on the first row only.
+               int a= _buttons.First(x => x.Value == i).Key;
                i.IsChecked = a%2==1;
 
             }
@@ -672,7 +673,7 @@ namespace taltanor.common
         {
             foreach (ToggleButton i in WrapPanel_Number.Children)
             {
-                int a = Convert.ToInt32(i.Content);
+                int a = _buttons.First(x => x.Value == i).Key;
                 i.IsChecked = a % 2 == 0;
 
             }
@@ -685,7 +686,7 @@ namespace taltanor.common
             float az = (Norm.MaxValue + Norm.MinValue) / 2.0f;
             foreach (ToggleButton i in WrapPanel_Number.Children)
             {
-                int a = Convert.ToInt32(i.Content);
+                int a = _buttons.First(x => x.Value == i).Key;
                 i.IsChecked = a > az;
 
             }
@@ -696,7 +697,7 @@ namespace taltanor.common
             float az = (Norm.MaxValue + Norm.MinValue) / 2.0f;
             foreach (ToggleButton i in WrapPanel_Number.Children)
             {
-                int a = Convert.ToInt32(i.Content);
+                int a = _buttons.First(x => x.Value == i).Key;
                 i.IsChecked = a < az;
 
             }
