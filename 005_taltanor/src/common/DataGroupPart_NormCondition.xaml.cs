@@ -67,10 +67,11 @@ namespace taltanor.common
                     return ConditionType.Exclude;
                 return ConditionType.Include;
             }
-            // The assigned value is ignored. Only the checked state of ToggleButtonSha decides the
-            // type, and this setter just marks the expression for rebuilding.
+            // The type is held in the checked state of ToggleButtonSha; setting it also marks the
+            // expression for rebuilding.
             set
             {
+                ToggleButtonSha.IsChecked = value == ConditionType.Exclude;
                 _needUpdateExpression = true;
             }
         }
