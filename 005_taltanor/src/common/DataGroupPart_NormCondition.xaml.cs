@@ -67,10 +67,11 @@ namespace taltanor.common
                     return ConditionType.Exclude;
                 return ConditionType.Include;
             }
-            // The assigned value is ignored. Only the checked state of ToggleButtonSha decides the
-            // type, and this setter just marks the expression for rebuilding.
+            // The type is held in the checked state of ToggleButtonSha; setting it also marks the
+            // expression for rebuilding.
             set
             {
+                ToggleButtonSha.IsChecked = value == ConditionType.Exclude;
                 _needUpdateExpression = true;
             }
         }
@@ -661,8 +662,9 @@ namespace taltanor.common
         {
             foreach (ToggleButton i in WrapPanel_Number.Children)
             {
-               // This parses the button label as a number. It works on the first row only.
-               int a= Convert.ToInt32(i.Content);
+               // The button's value is its key in _buttons (a Map label is not a number). It works
+               // on the first row only.
+               int a= _buttons.First(x => x.Value == i).Key;
                i.IsChecked = a%2==1;
 
             }
@@ -672,7 +674,7 @@ namespace taltanor.common
         {
             foreach (ToggleButton i in WrapPanel_Number.Children)
             {
-                int a = Convert.ToInt32(i.Content);
+                int a = _buttons.First(x => x.Value == i).Key;
                 i.IsChecked = a % 2 == 0;
 
             }
@@ -685,7 +687,7 @@ namespace taltanor.common
             float az = (Norm.MaxValue + Norm.MinValue) / 2.0f;
             foreach (ToggleButton i in WrapPanel_Number.Children)
             {
-                int a = Convert.ToInt32(i.Content);
+                int a = _buttons.First(x => x.Value == i).Key;
                 i.IsChecked = a > az;
 
             }
@@ -696,7 +698,7 @@ namespace taltanor.common
             float az = (Norm.MaxValue + Norm.MinValue) / 2.0f;
             foreach (ToggleButton i in WrapPanel_Number.Children)
             {
-                int a = Convert.ToInt32(i.Content);
+                int a = _buttons.First(x => x.Value == i).Key;
                 i.IsChecked = a < az;
 
             }
