@@ -299,7 +299,7 @@ namespace taltanor
                 new Action(delegate()
                 {
                     client.DownloadStringAsync(new Uri(CoreApp.Current.IndexServiceUrl + "&Service=" + CoreApp.Current.ServiceID + "&Type=xml", UriKind.Absolute));
-                }).BeginInvoke(null, null);
+                }).Invoke();
             }
         }
 

@@ -811,9 +811,9 @@ namespace taltanor
             else
             {
 
-                // Action.BeginInvoke runs this block asynchronously on a thread-pool thread, so
-                // the Elapsed handler does not wait for it.
-                new Action(() =>
+                // Task.Run runs this block asynchronously on a thread-pool thread, so the Elapsed
+                // handler does not wait for it.
+                System.Threading.Tasks.Task.Run(() =>
                     {
                         if (Public._currentPlayType != null)
                         {
@@ -896,7 +896,7 @@ namespace taltanor
 
                         }
 
-                    }).BeginInvoke(null, null);
+                    });
             }
             Thread.Sleep(1000);
         }

@@ -54,7 +54,7 @@ namespace taltanor
         /// These strings are used both as tab headers and as switch keys. A name must appear in
         /// exactly the same form everywhere.
         /// </summary>
-        List<string> _validPages = new List<string> { "计划追号", "计划验证", "缩水组号", "实用工具", "综合分析", "冷热分析", "遗漏分析", "指标走势", "指标统计", "指标遗漏" };
+        List<string> _validPages = new List<string> { "计划追号", "计划验证", "缩水组号", "实用工具", "综合分析", "冷热分析", "遗漏分析", "指标走势", "指标统计", "指标遗漏", "云端计划" };
 
         LotteryAlarmManager _alarmManager;
 
@@ -67,6 +67,8 @@ namespace taltanor
         System.Windows.Threading.DispatcherTimer alertTimer = new System.Windows.Threading.DispatcherTimer();
         DateTime openTime;
         int nextTime = 0;
+        DataViewWindow mydk;
+        SysSettingWindow myxt;
         public myMainWindows(SelectMain selectMain, string name)
         {
             InitializeComponent();
@@ -589,6 +591,22 @@ namespace taltanor
             window.ShowDialog();
         }
 
+        /// <summary>
+        /// 云端计划
+        /// </summary>
+        private void Border_PreviewMouseLeftButtonDown_11(object sender, MouseButtonEventArgs e)
+        {
+            ShowPage("云端计划");
+        }
+
+        /// <summary>
+        /// 系统设置
+        /// </summary>
+        private void xtsz_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            myxt.ShowDialog();
+        }
+
         private void TabControl_Main_SelectedItemChanged(object sender, ValueChangedEventArgs e)
         {
             // Adding tabs during LoadFirstPage also changes the selection. Without this guard,
@@ -631,8 +649,6 @@ namespace taltanor
                         selectedItem.Child = dataPlanPage;
                         tabTool.SelectedIndex = 0;
                         break;
-                    // No tab with this header is created by the shown code, so this case needs the
-                    // tab to be added elsewhere.
                     case "云端计划":
 
                         CloudPlanPage cloudPlanPage = new CloudPlanPage();
@@ -696,8 +712,7 @@ namespace taltanor
         void setTab(string name)
         {
             // The indexes follow the order of the TabItems in tabTool, not the order of
-            // _validPages. If the header order changes, these numbers must change with it. "指标遗漏"
-            // has no TabItem, so selecting it leaves tabTool unchanged.
+            // _validPages. If the header order changes, these numbers must change with it.
             switch (name)
             {
                 case "计划追号":
@@ -726,6 +741,12 @@ namespace taltanor
                     break;
                 case "遗漏分析":
                     tabTool.SelectedIndex = 8;
+                    break;
+                case "指标遗漏":
+                    tabTool.SelectedIndex = 9;
+                    break;
+                case "云端计划":
+                    tabTool.SelectedIndex = 10;
                     break;
             }
         }
@@ -917,7 +938,7 @@ namespace taltanor
 
         private void TextBlock_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            System.Diagnostics.Process.Start("http://www.vendor.example/");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.vendor.example/") { UseShellExecute = true });
         }
 
         private void kjsj_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)

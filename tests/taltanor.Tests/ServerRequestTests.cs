@@ -5,6 +5,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Resources;
 using System.Xml.Linq;
 using ApiServer;
 using Newtonsoft.Json.Linq;
@@ -60,6 +62,20 @@ namespace taltanor.Tests
             Assert.All(lots, lot => Assert.True(lot.TermClycle > 0 && !string.IsNullOrEmpty(lot.Cid)));
             Assert.Equal(new[] { LotteryType.TALTANOR, LotteryType.PK10, LotteryType.P11X5, LotteryType.K3 },
                 lots.Select(lot => Utils.GetLotteryType(lot.Code)).OrderBy(t => t));
+        }
+
+        /// <summary>CoreApp.LoadData reads AppConfig_{type}.xml by pack URI (/taltanor;Component/CP/app/Configs/...); LoginWindow.StartLogin asks its IndexServiceUrl for the sign-in server.</summary>
+        [Fact]
+        public void ShippedAppConfigsLeadToTheSignInServer()
+        {
+            var resources = new ResourceSet(Assembly.Load("taltanor").GetManifestResourceStream("taltanor.g.resources"));
+            foreach (LotteryType type in new[] { LotteryType.TALTANOR, LotteryType.PK10, LotteryType.P11X5, LotteryType.K3 })
+            {
+                var config = XElement.Load((Stream)resources.GetObject(("CP/app/Configs/AppConfig_" + type + ".xml").ToLowerInvariant()));
+                string url = config.Element("IndexServiceUrl").Value.Replace("http://127.0.0.1:5080", _server.BaseUrl);
+                XElement index = Get(url + "&Service=" + config.Element("ServiceID").Value + "&Type=xml");
+                Assert.Equal(_server.BaseUrl + "/vip", index.Element("IP").Value);
+            }
         }
 
         /// <summary>LoginWindow.StartLogin → PreLogin → Login, with the program's hash recipes (Security.Cryptography).</summary>

@@ -360,7 +360,7 @@ namespace taltanor.ViewModels
                 CoreApp.Current.LoadData();//加载当前配置
 
                 CSWindow.ConfigRootFolder = CoreApp.Current.ConfigRootPath;
-                CoreApp.Current.CurrentLotteryInfo = CoreApp.Current.AllLotteryInfos.Find(c => c.Name == name);//当前彩种信息
+                CoreApp.Current.CurrentLotteryInfo = CoreApp.Current.AllLotteryInfos.Find(c => c.ID == name);//当前彩种信息
                 if (CoreApp.Current.CurrentLotteryInfo == null)
                 {
                     CSMessageBox.Show("加载彩种未配置资源，请联系管理员！", "信息提示");
@@ -372,6 +372,15 @@ namespace taltanor.ViewModels
                     Thread.Sleep(500);
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
+                        // 登录窗口：登录成功时设置 CoreApp.Current.CurrentClient 并隐藏自己；未登录就关闭则退出程序
+                        LoginWindow loginWindow = new LoginWindow();
+                        loginWindow.Owner = selectMain;
+                        loginWindow.ShowDialog();
+                        if (CoreApp.Current.CurrentClient == null)
+                        {
+                            Environment.Exit(0);
+                            return;
+                        }
                         var win = new myMainWindows(selectMain, name);
                         win.Title = CoreApp.Current.CurrentLotteryInfo.Name;
                         win.Left = selectMain.Left;
