@@ -134,6 +134,12 @@ namespace taltanor
                 }
 
                 this.NameField.Focus();
+
+                // 自动登录：记住了密码的帐号在窗口载入后直接登录
+                if (AutoLoginField.IsChecked == true && !String.IsNullOrWhiteSpace(_sha256Pwd))
+                {
+                    StartLogin();
+                }
             }));
         }
 
