@@ -134,6 +134,12 @@ namespace taltanor
                 }
 
                 this.NameField.Focus();
+
+                // 自动登录：记住了密码的帐号在窗口载入后直接登录
+                if (AutoLoginField.IsChecked == true && !String.IsNullOrWhiteSpace(_sha256Pwd))
+                {
+                    StartLogin();
+                }
             }));
         }
 
@@ -299,7 +305,7 @@ namespace taltanor
                 new Action(delegate()
                 {
                     client.DownloadStringAsync(new Uri(CoreApp.Current.IndexServiceUrl + "&Service=" + CoreApp.Current.ServiceID + "&Type=xml", UriKind.Absolute));
-                }).BeginInvoke(null, null);
+                }).Invoke();
             }
         }
 
