@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -213,12 +214,42 @@ namespace taltanor
 
         public void ApplyChangedGlobalInfo()
         {
+            bool dataChanged = _pendingChange == GlobalInfoType.DataSourceChange;
             if (_pendingChange == GlobalInfoType.PlansCollectionChange)
             {
                 LoadPlanTree();
             }
             _pendingChange = null;
             Reload();
+            if (dataChanged)
+            {
+                AlarmErrorStreaks();
+            }
+        }
+
+        /// <summary>
+        /// 新开奖后，打开的计划当前连错达到连错报警期数（EvenWrongXML，默认5）时弹出计划报警
+        /// </summary>
+        private void AlarmErrorStreaks()
+        {
+            if (!Public.lianCuoAlarm)
+            {
+                return;
+            }
+            double limit = new EvenWrongXML().RevenWrong();
+            List<AlarmPlanInfo> alarms = new List<AlarmPlanInfo>();
+            foreach (CSTabItem tabItem in TabControl_OpenPlans.Items)
+            {
+                DataPlanSubPage subPage = tabItem.Child as DataPlanSubPage;
+                if (subPage != null && subPage.CurError >= limit)
+                {
+                    alarms.Add(new AlarmPlanInfo() { Name = subPage.Plan.Name + "：", Value = "当前连错" + subPage.CurError + "期  " });
+                }
+            }
+            if (alarms.Count > 0)
+            {
+                AlarmPlanWindow.ShowAlarm(alarms);
+            }
         }
         #endregion
     }

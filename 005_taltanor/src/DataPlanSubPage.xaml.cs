@@ -40,6 +40,11 @@ namespace taltanor
         public IDataPlan Plan { get { return _plan; } }
 
         /// <summary>
+        /// 当前公式的当前连错期数（按周期计）
+        /// </summary>
+        public int CurError { get; private set; }
+
+        /// <summary>
         /// 本计划是否参与群发
         /// </summary>
         public bool AllowQunFa
@@ -169,6 +174,7 @@ namespace taltanor
             SaveParameters(_plan);
 
             int[] vs = GetContinuationProperties(_results, parameter.PlanCycle).Data as int[];
+            CurError = vs[3];
             DMSMResult next = _results[_results.Count - 1];
             float correction = (float)_results.Count(x => x.Result > 0) / (float)_results.Count(x => x.Result != -1);
             TextBlock_State.Text = string.Format("正确率：{0:P2}    最大连对：{1}    当前连对：{2}    最大连错：{3}    当前连错：{4}    第{5}期/共{6}期",
