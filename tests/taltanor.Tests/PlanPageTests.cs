@@ -72,5 +72,14 @@ namespace taltanor.Tests
             var results = new[] { int.MaxValue, 0, 0, 2, int.MaxValue, 0, -1 }.Select(x => new DMSMResult { Result = x, ActualEndTermIndex = 0 }).ToList();
             Assert.Equal(new[] { 2, 0, 2, 1 }, DataPlanExecutor.GetContinuationProperties(results, 1).Data);
         }
+
+        [Fact]
+        public void ResultTermsShowTheirLastDigits()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(EngineTests).TypeHandle);
+            // bjpk10 has 179 draws a day, so a term shows its last three digits.
+            Assert.Equal("045 - 047期", new DMSMResult { StartTerm = 261214045, EndTerm = 261214047 }.GetPlanRegionString());
+            Assert.Equal("007期", new DMSMResult { StartTerm = 7, EndTerm = 7 }.GetPlanRegionString());
+        }
     }
 }

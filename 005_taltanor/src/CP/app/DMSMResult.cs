@@ -198,20 +198,13 @@ namespace taltanor.CP.app
 			return GetPlanRegionString() + "    " + GetPlanEndString() + "    " + GetPlanResultString(false) + "    " + GetDMSMForecastString();
 		}
         /// <summary>
-        /// Len is ignored; the term is left-padded with zeros to four digits, e.g. 7 becomes
-        /// "0007", and longer terms are returned unchanged.
+        /// The last Len digits of the term, left-padded with zeros, e.g. 261214045 with Len 3
+        /// becomes "045".
         /// </summary>
         private string GetLastString(int source, int Len)
         {
-            var str1 = source.ToString();
-
-            string str2 = "0000";
-            string str3 = "";
-            if (str1.Length < 4)
-            {
-                str3 = str2.Substring(0,4 - str1.Length);
-            }
-            return str3+ str1;
+            var str1 = source.ToString().PadLeft(Len, '0');
+            return str1.Substring(str1.Length - Len);
         }
     }
 }

@@ -124,6 +124,11 @@ namespace taltanor.CP.core
             // The patterns are deep-copied through a serialization round trip, so the in-place
             // sorting below never changes the caller's arrlist.
             newArr = Clone<List<byte>>(arr);
+            // For 组选 the patterns are sorted once here, before the parallel matching reads them.
+            if (zuhao)
+            {
+                newArr.ForEach(t => t.Sort());
+            }
             var res = new System.Collections.Concurrent.ConcurrentBag<List<byte>>();
             if (splitNum == 2)
             {
@@ -137,10 +142,6 @@ namespace taltanor.CP.core
                         def.CopyTo(newArr1, 0);
                         defc = newArr1.ToList();
                         defc.Sort();
-                        // This sorts the shared pattern lists in place from every parallel
-                        // iteration. Those lists are the clone made above, so the lists in
-                        // secondaryModel.arrlist stay unsorted.
-                        newArr.ForEach(t => t.Sort());
                     }
                     else
                     {
@@ -304,7 +305,6 @@ namespace taltanor.CP.core
                         def.CopyTo(newArr1, 0);
                         defc = newArr1.ToList();
                         defc.Sort();
-                        newArr.ForEach(t => t.Sort());
                     }
                     else
                     {
@@ -450,7 +450,6 @@ namespace taltanor.CP.core
                         def.CopyTo(newArr1, 0);
                         defc = newArr1.ToList();
                         defc.Sort();
-                        newArr.ForEach(t => t.Sort());
                     }
                     else
                     {
