@@ -637,6 +637,7 @@ namespace taltanor
 
         private void ChangedBusyState(bool busy, string remark = "登录中...")
         {
+            ProgressIndicatorMain.IsIndicating = busy;
             if (busy)
             {
                 ButtonLogin.Content = remark;
