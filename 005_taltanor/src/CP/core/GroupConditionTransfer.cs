@@ -174,8 +174,9 @@ namespace taltanor.CP.core
                     c.Value = value.ToSplitNumberString(CoreApp.Current.CurrentLotteryInfo.NumberStringLen, ",");
                     if (plan.DSType != DMSMType.Self)
                     {
-                        // Non-Self plans require that none of the listed values appear.
-                        c.HitCount = "0";
+                        // A kill plan needs at least StandardCount norms outside the values, so at most
+                        // Norms.Count - StandardCount of them may hit. Example: 2 of 3 gives "0,1".
+                        c.HitCount = Enumerable.Range(0, m.Norms.Count - m.StandardCount + 1).ToSplitString(",");
                     }
                     else
                     {
@@ -223,7 +224,8 @@ namespace taltanor.CP.core
                     c.Value = value.ToSplitNumberString(CoreApp.Current.CurrentLotteryInfo.NumberStringLen, ",");
                     if (plan.DSType != DMSMType.Self)
                     {
-                        c.HitCount = "0";
+                        // A kill GS plan drops only the numbers where every norm hits.
+                        c.HitCount = Enumerable.Range(0, m.Norms.Count).ToSplitString(",");
                     }
                     else
                     {
