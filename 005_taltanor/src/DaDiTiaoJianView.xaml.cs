@@ -789,19 +789,21 @@ namespace taltanor
                                 if (item.Item3.IsChecked.Value)
                                 {
                                     #region "组3"
-                                    // This emits every character of the stored pk10 bet as a
-                                    // separate value. A "1" followed by "0" is written as 10, and
-                                    // a "0" writes the character after it.
+                                    // This emits each two-character number of the stored pk10 bet
+                                    // as a separate value. A "1" followed by "0" is written as 10,
+                                    // and a "0" writes the character after it.
                                     for (int s = 0; s < item.Item1[i].Length; s++)
                                     {
                                         if (item.Item1[i][s].ToString() == "1" && item.Item1[i].Substring(s, item.Item1[i].Length - s).Length > 1
                                             && item.Item1[i][s + 1].ToString() == "0")
                                         {
                                             result.Append("10");
+                                            s++;
                                         }
                                         else if (item.Item1[i][s].ToString() == "0")
                                         {
                                             result.Append(item.Item1[i][s + 1]);
+                                            s++;
                                         }
                                         else
                                         {

@@ -198,6 +198,7 @@ namespace taltanor.common {
                                 else if (arrCurr[i][kk].ToString() == "0")
                                 {
                                      str.Append(arrCurr[i][kk+1]);
+                                     kk++;
                                 }
                                 else
                                 {
