@@ -129,6 +129,18 @@ namespace taltanor.Tests
             Assert.NotEqual(0, nm.DeleteCustomPlan(nm.GetDataPlanList()[0]).Result);
         }
 
+        /// <summary>BonusSettingsVModel → SaveBonus: after a restart the saved bonus is in CoreApp.Bonus, which plan verification reads.</summary>
+        [Fact]
+        public void SavedBonusReachesCoreAppBonusAfterRestart()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            App.Bonus = new Dictionary<string, double> { { "定位胆", 19.4 } };
+            NewManager("TALTANOR", path).SaveBonus(new BonuModel { Name = "定位胆", Value = 9.7 });
+            App.Bonus = new Dictionary<string, double> { { "定位胆", 19.4 } };
+            NewManager("TALTANOR", path);
+            Assert.Equal(9.7, App.Bonus["定位胆"]);
+        }
+
         [Fact]
         public void CheckExpForPlayTypeRefusesPositionsOutsideThePlayType()
         {

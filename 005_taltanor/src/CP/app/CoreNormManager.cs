@@ -104,6 +104,11 @@ namespace taltanor.CP.app
             {
                 _plans.Add(CreatePlan(e));
             }
+            // 用户保存过的奖金覆盖程序的默认奖金，计划验证等处读取 CoreApp.Bonus
+            foreach (XElement e in ExtendElement("Bonuses").Elements("Bonus"))
+            {
+                CoreApp.Current.Bonus[e.Attribute("Name").Value] = (double)e.Attribute("Value");
+            }
         }
 
         #region 指标、计划、报表
@@ -512,7 +517,7 @@ namespace taltanor.CP.app
             foreach (KeyValuePair<string, double> pair in CoreApp.Current.Bonus)
             {
                 XElement saved = bonuses.Elements("Bonus").FirstOrDefault(x => x.Attribute("Name").Value == pair.Key);
-                list.Add(new BonuModel() { Name = pair.Key, Value = saved != null ? Convert.ToDouble(saved.Attribute("Value").Value) : pair.Value });
+                list.Add(new BonuModel() { Name = pair.Key, Value = saved != null ? (double)saved.Attribute("Value") : pair.Value });
             }
             return list;
         }
