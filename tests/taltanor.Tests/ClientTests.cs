@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Xml.Linq;
 using ApiServer;
 using taltanor.CP.app;
 using taltanor.CP.core;
@@ -34,13 +33,6 @@ namespace taltanor.Tests
 
         static CoreClient Client { get { return CoreApp.Current.CurrentClient; } }
 
-        /// <summary>Runs a data change whose last step, LotteryApp.Invoke, needs WPF's dispatcher, absent on Linux.</summary>
-        static void WithoutDispatcher(Action change)
-        {
-            try { change(); }
-            catch (Exception ex) when ((ex.InnerException ?? ex) is FileNotFoundException f && f.FileName.StartsWith("PresentationFramework")) { }
-        }
-
         [Fact]
         public void ClientSettingsAreReadBackAfterRestart()
         {
@@ -55,20 +47,6 @@ namespace taltanor.Tests
             Assert.False(restarted.GetAttributeValue("IsAlarmMonitored", true));
             Assert.Equal("|", restarted.GetAttributeValue("ZHSplit", ","));
             Assert.Equal(7, restarted.GetAttributeValue("Missing", 7, "Node"));
-        }
-
-        [Fact]
-        public void SavedDrawsComeBackAtNextStart()
-        {
-            var manager = new LotteryDataSourceManager();
-            WithoutDispatcher(() => manager.ImportData("261214001\t01,02,03,04,05,06,07,08,09,10\t2026-12-14 09:00:00\r\n261214002\t10,09,08,07,06,05,04,03,02,01\t2026-12-14 09:20:00", new[] { "\t" }, new[] { "," }, true));
-            manager.SaveData();
-
-            var restarted = new LotteryDataSourceManager();
-            WithoutDispatcher(() => typeof(LotteryDataSourceManager).GetMethod("LoadData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(restarted, null));
-            Assert.Equal(new[] { 261214001, 261214002 }, restarted.DataSource.Select(d => d.Term));
-            Assert.Equal(10f, restarted.DataSource[1].Data[0].Value);
-            Assert.Equal(new DateTime(2026, 12, 14, 9, 20, 0), restarted.DataSource[1].TermDate);
         }
 
         [Fact]

@@ -151,7 +151,7 @@ namespace taltanor.Tests
             Assert.Equal("百位", refused.Remarks);
             Assert.Equal(1, nm.CheckExpForPlayType("在(前二和值,1,2)", front2).Result);
         }
-            /// <summary>DataViewWindow → DataEditWindow / 删除: an older draw edited and one deleted reach DataSource, SaveData and LoadData.</summary>
+        /// <summary>DataViewWindow → DataEditWindow / 删除: an older draw edited and one deleted reach DataSource, SaveData and LoadData.</summary>
         [Fact]
         public void EditedAndDeletedDrawsReachDataSourceAndSurviveSaveAndLoad()
         {
