@@ -183,14 +183,6 @@ namespace taltanor.CP.app
         }
 
         /// <summary>
-        /// 获取按顺序排好的走势报表列表
-        /// </summary>
-        public List<LotteryReport> GetReportList()
-        {
-            return _reports.OrderBy(x => x, ReportComparer.Default).ToList();
-        }
-
-        /// <summary>
         /// 获取所有自定义计划的类型
         /// </summary>
         public IEnumerable<CustomPlanBuilder> GetAllCustomPlanBuilders()
