@@ -45,8 +45,25 @@ namespace taltanor.Tests
 
             var restarted = new SettingManager(path, true);
             Assert.False(restarted.GetAttributeValue("IsAlarmMonitored", true));
-            Assert.Equal("|", restarted.GetAttributeValue("ZHSplit", ","));
+            Assert.Equal("|", restarted.GetAttributeValue<string>("ZHSplit", ","));
             Assert.Equal(7, restarted.GetAttributeValue("Missing", 7, "Node"));
+        }
+
+        [Fact]
+        public void YiLouPageReadsItsNodeWithTwoArguments()
+        {
+            var settings = new SettingManager(Path.GetTempFileName(), true);
+            Assert.Null(settings.GetAttributeValue("Theme", "DataNormYiLouPage"));
+            settings.SetAttributeValue("Theme", "2", "DataNormYiLouPage");
+            Assert.Equal(2, Convert.ToInt32(settings.GetAttributeValue("Theme", "DataNormYiLouPage")));
+        }
+
+        [Fact]
+        public void PlanNamesThatAreNotXmlNamesKeepTheirSettings()
+        {
+            string path = Path.GetTempFileName();
+            new SettingManager(path, true).SetAttributeValue("01号名次定码 (1).QunFa", "False", "DataPlanSubPage");
+            Assert.False(new SettingManager(path, true).GetAttributeValue<bool>("01号名次定码 (1).QunFa", true, "DataPlanSubPage"));
         }
 
         [Fact]

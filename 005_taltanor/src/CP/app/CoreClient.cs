@@ -162,7 +162,7 @@ namespace taltanor.CP.app
                     // The version read from settings is cached once and is not updated after the
                     // write below. Within one instance, every later read still compares the old
                     // value and returns true again.
-                    _localAppVersion = UserLotterySettings.GetAttributeValue("LocalAppVersion", "0").GetVersion();
+                    _localAppVersion = UserLotterySettings.GetAttributeValue<string>("LocalAppVersion", "0").GetVersion();
                 }
                 // A missing setting defaults to "0", so a first run always compares lower than the
                 // app version and counts as a first login.
@@ -229,7 +229,7 @@ namespace taltanor.CP.app
                     // Lotteries whose numbers take more than one character default to a space
                     // separator, as in "01 05". Single-character numbers default to no separator,
                     // as in "15".
-                    _zhSplit = UserLotterySettings.GetAttributeValue("ZHSplit", CoreApp.Current.CurrentLotteryInfo.NumberStringLen > 1 ? " " : "");
+                    _zhSplit = UserLotterySettings.GetAttributeValue<string>("ZHSplit", CoreApp.Current.CurrentLotteryInfo.NumberStringLen > 1 ? " " : "");
                 }
                 return _zhSplit;
             }
@@ -250,7 +250,7 @@ namespace taltanor.CP.app
             {
                 if (_zfhSplit == null)
                 {
-                    _zfhSplit = UserLotterySettings.GetAttributeValue("ZFHSplit", "+");
+                    _zfhSplit = UserLotterySettings.GetAttributeValue<string>("ZFHSplit", "+");
                 }
                 return _zfhSplit;
             }
@@ -271,7 +271,7 @@ namespace taltanor.CP.app
             {
                 if (_fhSplit == null)
                 {
-                    _fhSplit = UserLotterySettings.GetAttributeValue("FHSplit", CoreApp.Current.CurrentLotteryInfo.NumberStringLen > 1 ? " " : "");
+                    _fhSplit = UserLotterySettings.GetAttributeValue<string>("FHSplit", CoreApp.Current.CurrentLotteryInfo.NumberStringLen > 1 ? " " : "");
                 }
                 return _fhSplit;
             }
@@ -292,7 +292,7 @@ namespace taltanor.CP.app
             {
                 if (_zhixuanSplit == null)
                 {
-                    _zhixuanSplit = UserLotterySettings.GetAttributeValue("ZhiXuanSplit", " - ");
+                    _zhixuanSplit = UserLotterySettings.GetAttributeValue<string>("ZhiXuanSplit", " - ");
                 }
                 return _zhixuanSplit;
             }
@@ -313,7 +313,7 @@ namespace taltanor.CP.app
             {
                 if (_themeColor == null)
                 {
-                    _themeColor = UserSettings.GetAttributeValue("ThemeColor", "");
+                    _themeColor = UserSettings.GetAttributeValue<string>("ThemeColor", "");
                 }
                 return _themeColor;
             }

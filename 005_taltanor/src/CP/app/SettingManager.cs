@@ -1,13 +1,14 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Xml;
 using System.Xml.Linq;
 using myDataTypeDefi;
 
 namespace taltanor.CP.app
 {
     /// <summary>
-    /// XML配置文件：属性保存在根节点或其下指定名称的子节点上
+    /// XML配置文件：属性保存在根节点或其下指定名称的子节点上；名称不是XML名称时编码后保存
     /// </summary>
     public class SettingManager
     {
@@ -49,10 +50,10 @@ namespace taltanor.CP.app
         private XElement GetNode(string nodeName, bool create)
         {
             if (string.IsNullOrEmpty(nodeName)) return _root;
-            var node = _root.Element(nodeName);
+            var node = _root.Element(XmlConvert.EncodeLocalName(nodeName));
             if (node == null && create)
             {
-                node = new XElement(nodeName);
+                node = new XElement(XmlConvert.EncodeLocalName(nodeName));
                 _root.Add(node);
             }
             return node;
@@ -66,7 +67,7 @@ namespace taltanor.CP.app
             lock (this)
             {
                 Refresh();
-                var attribute = GetNode(nodeName, false)?.Attribute(name);
+                var attribute = GetNode(nodeName, false)?.Attribute(XmlConvert.EncodeLocalName(name));
                 if (attribute == null) return defaultValue;
                 try
                 {
@@ -81,6 +82,14 @@ namespace taltanor.CP.app
         }
 
         /// <summary>
+        /// 读取指定节点上的属性值，不存在时返回null
+        /// </summary>
+        public string GetAttributeValue(string name, string nodeName)
+        {
+            return GetAttributeValue<string>(name, null, nodeName);
+        }
+
+        /// <summary>
         /// 设置属性值
         /// </summary>
         public void SetAttributeValue(string name, string value, string nodeName = null)
@@ -88,7 +97,7 @@ namespace taltanor.CP.app
             lock (this)
             {
                 Refresh();
-                GetNode(nodeName, true).SetAttributeValue(name, value);
+                GetNode(nodeName, true).SetAttributeValue(XmlConvert.EncodeLocalName(name), value);
                 if (_autoSave)
                 {
                     FileSystem.SaveSafeFileForString(_root.ToString(), _xmlFilePath);
