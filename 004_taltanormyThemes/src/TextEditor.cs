@@ -23,7 +23,7 @@ namespace taltanor.myThemes
 
         #region 依赖属性
         public static readonly DependencyProperty ValueProperty =
-            DependencyProperty.Register("Value", typeof(double), typeof(NumberEditor), new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged, CoerceValue));
+            DependencyProperty.Register("Value", typeof(double), typeof(NumberEditor), new FrameworkPropertyMetadata(double.NaN, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged, CoerceValue));
         /// <summary>
         /// 数值
         /// </summary>
@@ -67,7 +67,7 @@ namespace taltanor.myThemes
         }
 
         public static readonly DependencyProperty AllowNullInputProperty =
-            DependencyProperty.Register("AllowNullInput", typeof(bool), typeof(NumberEditor), new PropertyMetadata(false));
+            DependencyProperty.Register("AllowNullInput", typeof(bool), typeof(NumberEditor), new PropertyMetadata(false, OnRangeChanged));
         /// <summary>
         /// 是否允许空值
         /// </summary>
@@ -96,6 +96,7 @@ namespace taltanor.myThemes
 
         public NumberEditor()
         {
+            CoerceValue(ValueProperty);
             UpdateText();
         }
 
