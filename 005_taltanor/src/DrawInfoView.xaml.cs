@@ -49,9 +49,10 @@ namespace taltanor
                 {
                     istr = str.Substring(0, 4 - lastD.Term.ToString().Length);
                 }
+                // A term longer than yyMMdd already holds its date and is shown as stored.
                 // The date prefix comes from the local clock, not from TermDate, so it gives the
                 // current day's date.
-                IssueText.Text = Year.ToString() + (Month < 10 ? "0" : "") + Month.ToString() + (Day < 10 ? "0" : "") + Day.ToString() + istr + lastD.Term.ToString();
+                IssueText.Text = lastD.Term.ToString().Length > 6 ? lastD.Term.ToString() : Year.ToString() + (Month < 10 ? "0" : "") + Month.ToString() + (Day < 10 ? "0" : "") + Day.ToString() + istr + lastD.Term.ToString();
                 // Draw numbers are shown comma-separated instead of space-separated.
                 WinningText.Text = lastD.DataString.Replace(" ",",");
                 DrawTimeText.Text = lastD.TermDate.ToString("yyyy-MM-dd HH:mm:ss");
