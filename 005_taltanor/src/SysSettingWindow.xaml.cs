@@ -28,6 +28,10 @@ namespace taltanor
             this.CheckBox_EnableSoundTip.IsChecked = CoreApp.Current.EnableSoundTip;
             this.CheckBox_AutoUpdateData.IsChecked = CoreApp.CurApp.CurClient.AutoUpdateData;
             this.TextEditor_Split4.Text = CoreApp.CurApp.CurClient.ZhiXuanSplit;
+            if (!CoreApp.CurApp.ExtendProperties.AllowSetThemeColor)
+            {
+                this.TextBlock_SetThemeColor.Visibility = this.Border_SetThemeColor.Visibility = Visibility.Collapsed;
+            }
         }
 
         /// <summary>
@@ -81,11 +85,15 @@ namespace taltanor
                 CoreApp.CurApp.CurClient.ThemeColor = "#" + m_ColorDialog.Color.A.ToString("X2") + m_ColorDialog.Color.R.ToString("X2") + m_ColorDialog.Color.G.ToString("X2") + m_ColorDialog.Color.B.ToString("X2");
                 StyleService.GetColor(CoreApp.CurApp.CurClient.ThemeColor);
                 
-                // The new theme colour applies only after a restart. Answering Yes logs off at
-                // once.
+                // The new theme colour applies only after a restart. Answering Yes logs off and
+                // restarts the program as the main window's ReStart does.
                 if (CSMessageBox.Show("软件重启之后，新设置的主题颜色才能生效。是否立即重启软件？", "信息提示", this, CSMesType.Question, CSMesButtons.YesNo) == CSMesResult.Yes)
                 {
                     CoreApp.Current.Logoff();
+                    System.Windows.Forms.Application.ExitThread();
+                    System.Windows.Forms.Application.Exit();
+                    System.Windows.Forms.Application.Restart();
+                    System.Diagnostics.Process.GetCurrentProcess().Kill();
                 }
             }
         }

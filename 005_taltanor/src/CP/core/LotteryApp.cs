@@ -38,6 +38,11 @@ namespace taltanor.CP.core
                 _colorRes = new ResourceDictionary();
                 _colorRes.Source = new Uri("/taltanor;Component/Style/Color.xaml", UriKind.RelativeOrAbsolute);
                 Application.Current.Resources.MergedDictionaries.Add(_colorRes);
+                // A theme colour saved in 系统设置 overrides the main brush of Color.xaml until logoff.
+                if (!string.IsNullOrEmpty(newClient.ThemeColor))
+                {
+                    Application.Current.Resources[CSGlobalResource.MainBrushKey] = new System.Windows.Media.SolidColorBrush(StyleService.GetColor(newClient.ThemeColor));
+                }
             }
             else
             {
