@@ -151,6 +151,14 @@ namespace taltanor.Tests
             Assert.Equal("百位", refused.Remarks);
             Assert.Equal(1, nm.CheckExpForPlayType("在(前二和值,1,2)", front2).Result);
         }
+        /// <summary>DataNormEditWindow 检查代码: a code the parser cannot read is reported as a code error.</summary>
+        [Fact]
+        public void CheckNormCodeReportsAnUnreadableCode()
+        {
+            var result = NewManager("TALTANOR").CheckNormCode("万位,千位[1]");
+            Assert.Equal(ResultCode.表达式错误, result.Result);
+            Assert.Equal("指标代码错误：错误元数据：万位,千位[1]", result.Remarks + "：" + result.Data);
+        }
         /// <summary>DataViewWindow → DataEditWindow / 删除: an older draw edited and one deleted reach DataSource, SaveData and LoadData.</summary>
         [Fact]
         public void EditedAndDeletedDrawsReachDataSourceAndSurviveSaveAndLoad()

@@ -10,7 +10,7 @@ using taltanor.Models;
 namespace taltanor.CP.app
 {
     /// <summary>
-    /// 指标管理器：读取指标配置（指标及映射、玩法、计划、自定义计划类型、走势报表、分组顺序），
+    /// 指标管理器：读取指标配置（指标及映射、玩法、计划、自定义计划类型、分组顺序），
     /// 创建计划对象，并把用户的自定义计划与奖金保存在用户的扩展配置文件中
     /// </summary>
     public class CoreNormManager
@@ -21,7 +21,6 @@ namespace taltanor.CP.app
         private List<LotteryDataNorm> _norms;
         private List<IDataPlan> _plans;
         private List<CustomPlanBuilder> _customPlanBuilders;
-        private List<LotteryReport> _reports;
         private string _extendNormXmlPath;
         private XElement _extendConfig;
 
@@ -72,28 +71,6 @@ namespace taltanor.CP.app
                 x.Attribute("NumberIndexs").Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(n => Convert.ToInt32(n)),
                 x.Attribute("BeCombination") != null && Convert.ToBoolean(x.Attribute("BeCombination").Value))).ToList();
             _customPlanBuilders = config.Element("CustomPlanBuilders").Elements("CustomPlanBuilder").Select(x => new CustomPlanBuilder(x)).ToList();
-
-            _reports = new List<LotteryReport>();
-            foreach (XElement e in config.Element("Reports").Elements("Report"))
-            {
-                LotteryReport report = new LotteryReport() { Name = e.Attribute("Name").Value, Norms = new List<ReportNorm>() };
-                if (e.Attribute("Index") != null)
-                    report.Index = Convert.ToInt32(e.Attribute("Index").Value);
-                report.ApplyConfig(e);
-                foreach (XElement n in e.Elements("Norm"))
-                {
-                    report.Norms.Add(new ReportNorm()
-                    {
-                        Norm = GetNorm(n.Value),
-                        ShowType = Convert.ToInt32(n.Attribute("ShowType").Value),
-                        Type = Convert.ToInt32(n.Attribute("Type").Value),
-                        Bg = Convert.ToInt32(n.Attribute("Bg").Value),
-                        ShapeType = Convert.ToInt32(n.Attribute("ShapeType").Value),
-                        CellBg = Convert.ToInt32(n.Attribute("CellBg").Value)
-                    });
-                }
-                _reports.Add(report);
-            }
 
             _plans = new List<IDataPlan>();
             foreach (XElement e in config.Element("Plans").Elements("Plan"))
@@ -320,6 +297,11 @@ namespace taltanor.CP.app
             catch (DataEngineException e)
             {
                 return new ObjectResult(ResultCode.表达式错误, e.GetStackErrorInfo(), "指标代码错误");
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                // 如“万位,千位[1]”：引用的位置写法不能解析
+                return new ObjectResult(ResultCode.表达式错误, "错误元数据：" + code, "指标代码错误");
             }
         }
 
