@@ -373,7 +373,7 @@ namespace taltanor
                     }
                 }
                 // The trend window receives the display labels. The statistics window below
-                // receives the raw int keys.
+                // receives the int keys and the norm's Map.
                 _yilouZouShiWindow.LoadConfig(CurrentNorm.Name + " 走势分析", _data, _dataTerm);
             }
         }
@@ -382,7 +382,7 @@ namespace taltanor
         {
             if (_yilouTongJiWindow != null)
             {
-                _yilouTongJiWindow.LoadConfig(CurrentNorm.Name + " 统计分析", _showData, _dataTerm);
+                _yilouTongJiWindow.LoadConfig(CurrentNorm.Name + " 统计分析", _showData, _dataTerm, CurrentNorm.Map);
             }
         }
 
