@@ -295,12 +295,12 @@ namespace ApiServer
             var root = new XElement("Response", new XAttribute("Result", "1"), new XAttribute("Remark", ""),
                 new XElement("UserDiggInfos", new XAttribute("ItemCount", plans.Count),
                     plans.Skip((pageIndex - 1) * pageSize).Take(pageSize).Select(DiggInfo)));
-            var plan = plans.FirstOrDefault(p => (string)p["PlanName"] == q["PlanName"]);
+            var plan = plans.FirstOrDefault(p => (string)p["UserName"] == q["PlanName"]);
             if (plan != null)
             {
                 int state;
                 lock (_serviceStates) if (!_serviceStates.TryGetValue(session.UserName, out state)) state = -1;
-                root.Add(new XElement("PlanData", new XAttribute("PlanName", (string)plan["PlanName"]),
+                root.Add(new XElement("PlanData", new XAttribute("PlanName", (string)plan["UserName"]),
                     state < 0 ? new object[] { new XAttribute("Result", "4"), "未购买软件，无权查看云端计划数据" }
                               : new object[] { new XAttribute("Result", "1"), Base64(plan), DiggInfo(plan) }));
             }
