@@ -128,27 +128,7 @@ namespace taltanor
                 CoreApp.Current.Login(_lotteryClient);
 
                 _alarmManager = new LotteryAlarmManager();
-                // A new alarm shows in the alarm notice. Its 生成组号条件 adds the alarms to the
-                // 缩水组号 page as conditions; 发送 first clears that page's conditions.
-                _alarmManager.NewAlarm += (sender, e) =>
-                {
-                    Func<bool, EventHandler<AlarmEventArgs>> toGroup = isClear => (s, a) =>
-                    {
-                        Border_PreviewMouseLeftButtonDown_1(null, null);
-                        var dataGroupPage = TabControl_Main.Items.First(x => x.Child is DataGroupPage).Child as DataGroupPage;
-                        if (isClear)
-                        {
-                            dataGroupPage.ClearCondition();
-                        }
-                        foreach (var condition in GroupConditionTransfer.GetGroupConditionFromAlarmInfo(a.AlarmInfos, dataGroupPage.CurrentPlayType, _isPro))
-                        {
-                            dataGroupPage.AddCondition(condition, false);
-                        }
-                    };
-                    var alarmWindow = AlarmNoticeWindow.ShowAlarm(e.AlarmInfos);
-                    alarmWindow.AppendGroup += toGroup(false);
-                    alarmWindow.SendGroup += toGroup(true);
-                };
+                _alarmManager.NewAlarm += _alarmManager_NewAlarm;
 
                 // When there is no connection the window closes and LoadedData never runs. No page
                 // is built and no data-manager event is subscribed.
@@ -846,6 +826,34 @@ namespace taltanor
             }
         }
 
+
+        /// <summary>
+        /// A new alarm shows in the alarm notice. Its 生成组号条件 adds the alarms to the 缩水组号
+        /// page as conditions; 发送 first clears that page's conditions.
+        /// </summary>
+        private void _alarmManager_NewAlarm(object sender, AlarmEventArgs e)
+        {
+            var alarmWindow = AlarmNoticeWindow.ShowAlarm(e.AlarmInfos);
+            alarmWindow.AppendGroup += alarmWindow_AppendGroup;
+            alarmWindow.SendGroup += alarmWindow_SendGroup;
+        }
+
+        private void alarmWindow_AppendGroup(object sender, AlarmEventArgs e)
+        {
+            Border_PreviewMouseLeftButtonDown_1(null, null);
+            var dataGroupPage = TabControl_Main.Items.First(x => x.Child is DataGroupPage).Child as DataGroupPage;
+            foreach (var condition in GroupConditionTransfer.GetGroupConditionFromAlarmInfo(e.AlarmInfos, dataGroupPage.CurrentPlayType, _isPro))
+            {
+                dataGroupPage.AddCondition(condition, false);
+            }
+        }
+
+        private void alarmWindow_SendGroup(object sender, AlarmEventArgs e)
+        {
+            Border_PreviewMouseLeftButtonDown_1(null, null);
+            (TabControl_Main.Items.First(x => x.Child is DataGroupPage).Child as DataGroupPage).ClearCondition();
+            alarmWindow_AppendGroup(sender, e);
+        }
 
         private void DataManager_DataUpdateError(object sender, CSEventArgs e)
         {

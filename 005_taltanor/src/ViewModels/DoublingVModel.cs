@@ -42,7 +42,9 @@ namespace taltanor.ViewModels
             int betNumber = this.CalculatorModel.BetNumber;
             double singleBetCost = this.CalculatorModel.SingleBetCost;
             double singleBetBonus = this.CalculatorModel.SingleBetBonus;
-            double fixedProfit = this.CalculatorModel.FixedProfit;
+            // Convert.ToInt32 rounds the fixed profit to the nearest integer, using banker's
+            // rounding at .5.
+            int fixedProfit = Convert.ToInt32(this.CalculatorModel.FixedProfit);
             // The multiple is never reset between periods, so it only grows and each period's
             // search starts from the last one.
             int multiple = 1;
