@@ -160,6 +160,16 @@ namespace taltanor
             Public.mypm.Activate();
         }
 
+        /// <summary>
+        /// 群发格式：预览打开的参与群发的计划页的群发文本
+        /// </summary>
+        private void Button_QunFaFormat_Click(object sender, RoutedEventArgs e)
+        {
+            QunFaFormatEditWindow win = new QunFaFormatEditWindow() { Owner = Window.GetWindow(this), Type = 0, TabItems = TabControl_OpenPlans.Items };
+            win.GetFormatPlanDataForQunFa0(null);
+            win.ShowDialog();
+        }
+
         private string GetPlanText()
         {
             StringBuilder text = new StringBuilder();
@@ -180,6 +190,11 @@ namespace taltanor
         public bool IsFrozen { get; set; }
 
         private GlobalInfoType? _pendingChange;
+
+        /// <summary>
+        /// 上次应用改变后是否有新开奖，应用时据此检查连错报警
+        /// </summary>
+        private bool _dataChanged;
 
         public void Release()
         {
@@ -209,17 +224,19 @@ namespace taltanor
             {
                 _pendingChange = changeType;
             }
+            _dataChanged |= changeType == GlobalInfoType.DataSourceChange;
             if (!IsFrozen) ApplyChangedGlobalInfo();
         }
 
         public void ApplyChangedGlobalInfo()
         {
-            bool dataChanged = _pendingChange == GlobalInfoType.DataSourceChange;
+            bool dataChanged = _dataChanged;
             if (_pendingChange == GlobalInfoType.PlansCollectionChange)
             {
                 LoadPlanTree();
             }
             _pendingChange = null;
+            _dataChanged = false;
             Reload();
             if (dataChanged)
             {

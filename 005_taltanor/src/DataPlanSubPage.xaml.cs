@@ -221,7 +221,7 @@ namespace taltanor
                 return "";
             }
             List<List<DMSMResult>> runs = _plan.Parameters.Where(x => x.AutoExecute)
-                .Select(x => ExecutePlan(_plan, x, CoreApp.Current.CurrentClient.DataManager.DataSource, (int)NumberEditor_DataCount.Value, false, 0, 0)).ToList();
+                .Select(x => ExecutePlan(_plan, x, CoreApp.Current.CurrentClient.DataManager.DataSource, (int)NumberEditor_DataCount.Value, true, 0, 0)).ToList();
             if (runs.Count == 0)
             {
                 runs.Add(_results);
