@@ -395,7 +395,7 @@ namespace taltanor
         /// </summary>
         private void SetQunList()
         {
-            QunEditWindow Win = new QunEditWindow(null);
+            QunEditWindow Win = new QunEditWindow(QunList);
 
             Win.Owner = Window.GetWindow(this);
             Win.Title = "计划追号(微信/QQ群发列表)";

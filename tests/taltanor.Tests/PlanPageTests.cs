@@ -81,5 +81,46 @@ namespace taltanor.Tests
             Assert.Equal("045 - 047期", new DMSMResult { StartTerm = 261214045, EndTerm = 261214047 }.GetPlanRegionString());
             Assert.Equal("007期", new DMSMResult { StartTerm = 7, EndTerm = 7 }.GetPlanRegionString());
         }
+
+        /// <summary>计划验证: PlanVerificationContentVModel.RefushData with a cycle of one on the given draws and CoreApp.LoadBonus's table; each row's 盈亏.</summary>
+        static List<double> Verify(string play, string numbers, params int[][] draws)
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(EngineTests).TypeHandle);
+            var bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(CoreApp).GetMethod("LoadBonus", bf).Invoke(CoreApp.Current, null);
+            var client = CoreApp.Current.CurrentClient;
+            typeof(CoreClient).GetProperty("PlanQunFaFormatManager").SetValue(client, new PlanQunFaFormat());
+            var saved = client.DataManager.DataSource;
+            LotteryData last = null;
+            client.DataManager.DataSource = draws.Select((d, t) => last = new LotteryData(d.Length, last) { Term = 1001 + t }).ToList();
+            for (int t = 0; t < draws.Length; t++)
+                for (int i = 0; i < draws[t].Length; i++) client.DataManager.DataSource[t].Data[i].Value = draws[t][i];
+            try
+            {
+                var vm = new taltanor.ViewModels.PlanVerificationContentVModel(play) { NumStr = numbers, ClycleCount = 1 };
+                vm.RefushData();
+                return vm.CachePlanDatas.Select(x => x.Profit).ToList();
+            }
+            finally
+            {
+                client.DataManager.DataSource = saved;
+            }
+        }
+
+        [Fact]
+        public void VerificationPaysTheBonusEntryOfThePlayAndItsHit()
+        {
+            // 三星组选 pays 三星组三 on a pair and 三星组六 on three different numbers; two bets cost 4 a term.
+            Assert.Equal(new[] { 640 - 4.0, 320 - 4.0, -4, 0 }, Verify("三星组选", "112,123", new[] { 2, 1, 1, 0, 0 }, new[] { 3, 2, 1, 0, 0 }, new[] { 9, 9, 9, 0, 0 }));
+            // 不定位胆 looks at all five numbers, so it pays 五星不定位.
+            Assert.Equal(new[] { 3.8 - 2, -2, 0 }, Verify("不定位胆", "7", new[] { 0, 1, 2, 3, 7 }, new[] { 0, 1, 2, 3, 4 }));
+        }
+
+        [Fact]
+        public void VerificationReadsEachDigitWithoutSpacesAsOneNumber()
+        {
+            // 定位胆 "123" is three bets on the first number: 2 hits, 5 misses.
+            Assert.Equal(new[] { 19.4 - 6, -6, 0 }, Verify("定位胆", "123", new[] { 2, 0, 0, 0, 0 }, new[] { 5, 0, 0, 0, 0 }));
+        }
     }
 }

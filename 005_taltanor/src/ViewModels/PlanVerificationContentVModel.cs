@@ -133,10 +133,8 @@ namespace taltanor.ViewModels
                 PlanData = null;
                 return;
             }
-            double bonus;
-            CoreApp.Current.Bonus.TryGetValue(planName, out bonus);
             int first = Math.Max(0, dataSource.Count - VerifyCount);
-            var rows = Verify(dataSource.Skip(first).Select(x => x.Data.Select(v => (int)v.Value).ToArray()).ToList(), bonus);
+            var rows = Verify(dataSource.Skip(first).Select(x => x.Data.Select(v => (int)v.Value).ToArray()).ToList());
             var planQunFa = CoreApp.Current.CurrentClient.PlanQunFaFormatManager;
             var list = new List<PlanVerificationModel>();
             foreach (var row in rows)
@@ -174,9 +172,8 @@ namespace taltanor.ViewModels
         /// 数据用完时，最后一行为进行中的计划（已投期数小于周期，未中）
         /// </summary>
         /// <param name="draws">各期开奖号码，按期号先后</param>
-        /// <param name="bonus">单注奖金</param>
         /// <returns>每行：开始下标, 已投期数, 是否中奖, 盈亏</returns>
-        private List<Tuple<int, int, bool, double>> Verify(List<int[]> draws, double bonus)
+        private List<Tuple<int, int, bool, double>> Verify(List<int[]> draws)
         {
             var plan = ParseNumbers();
             var rows = new List<Tuple<int, int, bool, double>>();
@@ -196,7 +193,7 @@ namespace taltanor.ViewModels
                         break;
                     }
                 }
-                rows.Add(new Tuple<int, int, bool, double>(i, j, hit, (hit ? bonus : 0) - cost * j));
+                rows.Add(new Tuple<int, int, bool, double>(i, j, hit, (hit ? GetBonus(draws[i + j - 1]) : 0) - cost * j));
                 if (!hit && j < ClycleCount)
                 {
                     break;
@@ -204,6 +201,27 @@ namespace taltanor.ViewModels
                 i += j;
             }
             return rows;
+        }
+
+        /// <summary>
+        /// 中奖一期的单注奖金（CoreApp.Bonus）：三星组选按开出的号码取三星组三或三星组六，
+        /// 不定位胆按核对的位数取二星至五星不定位，其余按玩法名称
+        /// </summary>
+        private double GetBonus(int[] draw)
+        {
+            string name = planName;
+            if (planName == "三星组选")
+            {
+                // 两个号码相同为组三，各不相同为组六；豹子不在奖金表中
+                name = new[] { planName, "三星组三", "三星组六" }[draw.Skip(Position - 1).Take(3).Distinct().Count() - 1];
+            }
+            else if (planName == "不定位胆" && draw.Length <= 5)
+            {
+                name = "一二三四五"[draw.Length - 1] + "星不定位";
+            }
+            double bonus;
+            CoreApp.Current.Bonus.TryGetValue(name, out bonus);
+            return bonus;
         }
 
         /// <summary>
@@ -219,7 +237,7 @@ namespace taltanor.ViewModels
         }
 
         /// <summary>
-        /// 解析计划号码：逗号、分号或换行分开各注；一注内以空格分开，无空格时每个字符一个号码
+        /// 解析计划号码：逗号、分号或换行分开各注；一注内以空格分开，无空格时每个字符一个号码（PK10 每两个字符一个号码）
         /// </summary>
         private List<int[]> ParseNumbers()
         {
@@ -227,9 +245,10 @@ namespace taltanor.ViewModels
             foreach (string item in (NumStr ?? "").Split(new char[] { ',', '，', ';', '；', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] parts = item.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                if (parts.Length == 1 && NumberCount > 1)
+                int width = Public.fenlei.ToLower().Contains("pk10") ? 2 : 1;
+                if (parts.Length == 1 && parts[0].Length > width)
                 {
-                    parts = parts[0].Select(c => c.ToString()).ToArray();
+                    parts = Enumerable.Range(0, parts[0].Length / width).Select(i => parts[0].Substring(i * width, width)).ToArray();
                 }
                 int[] numbers;
                 try
