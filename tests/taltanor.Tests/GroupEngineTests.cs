@@ -49,6 +49,21 @@ namespace taltanor.Tests
         }
 
         [Fact]
+        public void Pk10FrontTwoListsNoNumberTwice()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(EngineTests).TypeHandle);
+            var vars = CoreApp.Current.CurrentClient.NormManager.NewBasicNormVariables();
+            foreach (var v in vars) v.Data = new DataVector();
+            List<List<byte>> result = null;
+            var done = new ManualResetEventSlim();
+            new GroupDataEngineBase().ExecGroup(NumberFunction.CreateFunction("1", vars, null), vars, new LotteryPlayType("前二玩法", new[] { 0, 1 }),
+                new BasicDataObject<bool> { Data = true }, null, (r, over, m) => { result = r; done.Set(); }, null);
+            Assert.True(done.Wait(5000));
+            Assert.Equal(90, result.Count);
+            Assert.DoesNotContain(result, r => r[0] == r[1]);
+        }
+
+        [Fact]
         public void DistinctCombinationsStayInRange()
         {
             var data = new byte[3];
