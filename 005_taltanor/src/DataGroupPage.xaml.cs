@@ -48,6 +48,8 @@ namespace taltanor
         public DataGroupPage()
         {
             InitializeComponent();
+            // 结果区显示本页缩水算出的组号（GroupDataComponent.ShowGroupData 按 Public.sszh 判断）
+            Public.sszh = true;
             _vModel = new DataGroupPageVModel();
             _vModel.SwitchAction = SwitchType;
             this.DataContext = _vModel;
@@ -157,7 +159,8 @@ namespace taltanor
             Button_ClearBasicData.Visibility = _basicData == null ? Visibility.Collapsed : Visibility.Visible;
             if (_basicData != null)
             {
-                GroupDataComponent_Result.Settext(false, _basicData);
+                // 结果区拿副本：组选玩法转组选时会清空它显示的列表
+                GroupDataComponent_Result.Settext(false, _basicData.ToList());
             }
         }
 
@@ -214,6 +217,9 @@ namespace taltanor
             Button_BeginGroup.IsEnabled = true;
             var numbers = GroupDataComponent_Result.GroupNumbers;
             TextBlock_ResultCount.Text = "共 " + (numbers == null ? 0 : numbers.Count) + " 组";
+            // 组选玩法：直选结果转为组选（号码排序后去重）再计数
+            if (CurrentPlayType.BeCombination)
+                GroupDataComponent_Result.ZhiZhuanZuAsync(list => TextBlock_ResultCount.Text = "共 " + list.Count + " 组");
         }
 
         private void Button_Copy_Click(object sender, RoutedEventArgs e)
