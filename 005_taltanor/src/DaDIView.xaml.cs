@@ -43,8 +43,8 @@ namespace taltanor
         public string passnum = @"[^0-9]+";
         public string ordernum = @"\d+";
         /// <summary>
-        /// Characters per entry after all non-digits are removed; defaults to 2 for play types not
-        /// listed in the constructor.
+        /// Characters per entry after all non-digits are removed; set in the constructor from the
+        /// play's number count.
         /// </summary>
         int splitNum = 2;
         public DaDIView(LotteryPlayType currentPlayType)
@@ -53,10 +53,7 @@ namespace taltanor
 
             // A pk10 number takes two digits (01 to 10), so the width doubles: 后三 gives 3 under
             // taltanor and 6 under pk10.
-            if (this.CurrentPlayType.TypeName == "前二玩法" || this.CurrentPlayType.TypeName == "后二玩法") { splitNum = 2 * (taltanor.CP.app.Public.fenlei.ToLower().Contains("pk10") ? 2 : 1); }
-            else if (this.CurrentPlayType.TypeName == "后三玩法" || this.CurrentPlayType.TypeName == "前三玩法") { splitNum = 3 * (taltanor.CP.app.Public.fenlei.ToLower().Contains("pk10") ? 2 : 1); }
-            else if (this.CurrentPlayType.TypeName == "后四玩法" || this.CurrentPlayType.TypeName == "前四玩法") { splitNum = 4 * (taltanor.CP.app.Public.fenlei.ToLower().Contains("pk10") ? 2 : 1); }
-            else if (this.CurrentPlayType.TypeName == "五星玩法" || this.CurrentPlayType.TypeName == "前五玩法") { splitNum = 5 * (taltanor.CP.app.Public.fenlei.ToLower().Contains("pk10") ? 2 : 1); }
+            splitNum = this.CurrentPlayType.NumberIndexs.Count * (taltanor.CP.app.Public.fenlei.ToLower().Contains("pk10") ? 2 : 1);
            
             // splitNum must be set before InitializeComponent, which can already raise TextChanged
             // on the editors.
@@ -101,7 +98,10 @@ namespace taltanor
 
         private void Button_Reset_Click(object sender, RoutedEventArgs e)
         {
-           
+            // Clearing the editors raises their TextChanged handlers, which empty both lists and counts.
+            TextEditor_A.Text = "";
+            TextEditor_B.Text = "";
+            foreach (var check in checkAll.Children.OfType<CheckBox>()) check.IsChecked = false;
         }
 
         private void Button_A_Import_Click(object sender, RoutedEventArgs e)
@@ -250,29 +250,29 @@ namespace taltanor
             if (check1.IsChecked.Value)
             {
                 // Sorts by the first digit run read as an integer, so "0312" sorts as 312.
-                arrListC = arrlistA.Intersect(arrlistB).ToList().OrderBy(s => int.Parse(Regex.Match(s, ordernum).Value)).ToList();
+                arrListC = arrlistA.Intersect(arrlistB).ToList().OrderBy(s => long.Parse(Regex.Match(s, ordernum).Value)).ToList();
             }
             else if (check2.IsChecked.Value)
             {
-                arrListC = arrlistA.Union(arrlistB).ToList().OrderBy(s => int.Parse(Regex.Match(s, ordernum).Value)).ToList();
+                arrListC = arrlistA.Union(arrlistB).ToList().OrderBy(s => long.Parse(Regex.Match(s, ordernum).Value)).ToList();
             }
             else if (check3.IsChecked.Value)
             {
                 // Both one-sided differences are joined, giving entries found in exactly one list.
-                List<string> arrListD = arrlistA.Except(arrlistB).ToList().OrderBy(s => int.Parse(Regex.Match(s, ordernum).Value)).ToList(); //差集forA
+                List<string> arrListD = arrlistA.Except(arrlistB).ToList().OrderBy(s => long.Parse(Regex.Match(s, ordernum).Value)).ToList(); //差集forA
 
-                List<string> arrListE = arrlistB.Except(arrlistA).ToList().OrderBy(s => int.Parse(Regex.Match(s, ordernum).Value)).ToList(); //差集forB
+                List<string> arrListE = arrlistB.Except(arrlistA).ToList().OrderBy(s => long.Parse(Regex.Match(s, ordernum).Value)).ToList(); //差集forB
 
-                arrListC = arrListD.Union(arrListE).ToList().OrderBy(s => int.Parse(Regex.Match(s, ordernum).Value)).ToList();
+                arrListC = arrListD.Union(arrListE).ToList().OrderBy(s => long.Parse(Regex.Match(s, ordernum).Value)).ToList();
             }
 
             else if (check4.IsChecked.Value)
             {
-                arrListC = arrlistA.Except(arrlistB).ToList().OrderBy(s => int.Parse(Regex.Match(s, ordernum).Value)).ToList();
+                arrListC = arrlistA.Except(arrlistB).ToList().OrderBy(s => long.Parse(Regex.Match(s, ordernum).Value)).ToList();
             }
             else if (check5.IsChecked.Value)
             {
-                arrListC = arrlistB.Except(arrlistA).ToList().OrderBy(s => int.Parse(Regex.Match(s, ordernum).Value)).ToList();
+                arrListC = arrlistB.Except(arrlistA).ToList().OrderBy(s => long.Parse(Regex.Match(s, ordernum).Value)).ToList();
             }
 
             // A new list is built each time, so the host never shares the previous result.
@@ -281,17 +281,19 @@ namespace taltanor
             for (int i = 0; i < arrListC.Count; i++)
             {
                 List<byte> aa = new List<byte>();
-                for (int ak = 0; ak < splitNum / 2; ak++)
+                // Every character of the entry is read: "123" gives 1, 2, 3.
+                for (int ak = 0; ak < arrListC[i].Length; ak++)
                 {
                     if (taltanor.CP.app.Public.fenlei.ToLower().Contains("pk10"))
                     {
                         // Under pk10 a '1' followed by '0' is read as the number 10 instead of two
-                        // digits.
+                        // digits, and both characters are taken: "1023" gives 10, 2, 3.
                         if (Convert.ToByte(arrListC[i].ElementAt(ak).ToString()) == 1 && arrListC[i].Substring(ak, arrListC[i].Length - ak).Length > 1)
                         {
                             if ( arrListC[i][ak+1].ToString() == "0")
                             {
                                 aa.Add(Convert.ToByte("10"));
+                                ak++;
                                 continue;
                             }
                         }
@@ -362,7 +364,7 @@ namespace taltanor
                             }
 
                             // Leading zeros are removed: "0310" becomes "310", which matches the
-                            // 10-detection at line 251 when combining.
+                            // 10-detection in Button_Click_6 when combining.
                             istr1 += Convert.ToInt32(istr2).ToString();
                         }
                         if (!string.IsNullOrEmpty(istr1))

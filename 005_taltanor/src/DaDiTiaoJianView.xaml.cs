@@ -93,8 +93,8 @@ namespace taltanor
         }
 
         /// <summary>
-        /// This resets the lists and counters directly and unchecks the exclude toggles. It leaves
-        /// the 组选 boxes as they are, which Reset does not.
+        /// This resets the lists and counters directly and unchecks the exclude toggles and the 组选
+        /// boxes, as Reset does.
         /// </summary>
         private void Button_Reset_Click(object sender, RoutedEventArgs e)
         {
@@ -126,6 +126,13 @@ namespace taltanor
             Button_4.IsChecked = false;
             Button_5.IsChecked = false;
             Button_6.IsChecked = false;
+
+            zu1.IsChecked = false;
+            zu2.IsChecked = false;
+            zu3.IsChecked = false;
+            zu4.IsChecked = false;
+            zu5.IsChecked = false;
+            zu6.IsChecked = false;
         }
 
         public List<string> arrCount1 = new List<string>();
