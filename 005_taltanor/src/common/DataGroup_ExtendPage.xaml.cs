@@ -91,7 +91,8 @@ namespace taltanor.common
         {
             Dictionary<string, List<int>> groupInfo = CoreApp.Current.CurrentLotteryInfo.NumberGroups;
             SplitMenuItem menuItem = e.OriginalSource as SplitMenuItem;
-            if (menuItem == null)
+            // The header of a split item with group sub-items has no Tag: its groups open from the arrow.
+            if (menuItem == null || menuItem.Tag == null)
                 return;
             string group = menuItem.Tag.ToString();
 
@@ -127,7 +128,8 @@ namespace taltanor.common
         {
             Dictionary<string, List<int>> groupInfo = CoreApp.Current.CurrentLotteryInfo.NumberGroups;
             SplitMenuItem menuItem = e.OriginalSource as SplitMenuItem;
-            if (menuItem == null)
+            // The header of a split item with group sub-items has no Tag: its groups open from the arrow.
+            if (menuItem == null || menuItem.Tag == null)
                 return;
             string group = menuItem.Tag.ToString();
 
