@@ -102,7 +102,7 @@ namespace taltanor
                     page = new DataGroup_BasicPage(CurrentPlayType, BuildModel("Norm_Condition"));
                     break;
                 case EXTEND:
-                    page = new DataGroup_ExtendPage(CurrentPlayType);
+                    page = new DataGroup_ExtendPage(CurrentPlayType, true, EXTEND, true);
                     break;
                 case MATCH:
                     page = new MatchConditionView(CurrentPlayType, BuildModel("Norm_PiCondition"));
@@ -119,20 +119,50 @@ namespace taltanor
         }
 
         /// <summary>
-        /// 由玩法可用的指标生成条件页模板：每个指标一个条件，按指标系列分栏
+        /// 匹配系列：匹配条件页与复式条件所用的指标
+        /// </summary>
+        public const string MATCH_GROUP = "匹配系列";
+
+        /// <summary>
+        /// 由玩法可用的指标生成条件页模板。基本条件页：每个指标一个条件，按指标系列分栏，另加玩法各位的出号条件（Type 2）
+        /// 和复式条件（Type 3）；匹配条件页：位置恰为玩法各位的匹配系列指标
         /// </summary>
         private XElement BuildModel(string elementName)
         {
             var normManager = CoreApp<LotteryApp, LotteryClient, CoreAppExtendProperties>.CurApp.CurClient.NormManager;
+            var infos = CoreApp.Current.CurrentLotteryInfo.NumberInfos;
             var norms = normManager.GetDataNormList().Where(x => normManager.CheckNormForPlayType(x, CurrentPlayType).Result != 0).ToList();
+            var matchNorms = norms.Where(x => x.Group == MATCH_GROUP && CurrentPlayType.NumberIndexs.All(i => x.Expression.Contains(infos[i].Name))).ToList();
+            norms = norms.Where(x => x.Group != MATCH_GROUP).ToList();
             var groups = norms.Select(x => x.Group).Distinct().ToList();
             XElement model = new XElement("Model");
             int id = 0;
+            if (elementName == "Norm_PiCondition")
+            {
+                foreach (var norm in matchNorms)
+                {
+                    // 名称在本页按种类从1编号，如 跨度匹配1
+                    string kind = norm.Name.TrimEnd("0123456789".ToCharArray());
+                    int no = model.Elements().Count(x => x.Attribute("Name").Value.StartsWith(kind)) + 1;
+                    model.Add(new XElement(elementName, new XAttribute("Norm", norm.Name), new XAttribute("ID", (id++).ToString()),
+                        new XAttribute("Name", kind + no), new XAttribute("Panel", "left1")));
+                }
+                return model;
+            }
             foreach (var norm in norms)
             {
                 int panel = Math.Min(groups.IndexOf(norm.Group) + 1, 15);
                 model.Add(new XElement(elementName, new XAttribute("Norm", norm.Name), new XAttribute("ID", (id++).ToString()),
-                    new XAttribute("Name", norm.Name), new XAttribute("Panel", elementName == "Norm_Condition" ? panel.ToString() : "left1")));
+                    new XAttribute("Name", norm.Name), new XAttribute("Panel", panel.ToString())));
+            }
+            var positions = CurrentPlayType.NumberIndexs.Select(i => infos[i].Name).ToList();
+            model.Add(new XElement(elementName, new XAttribute("Norm", positions[0]), new XAttribute("ID", (id++).ToString()), new XAttribute("Name", "出号"),
+                new XAttribute("Type", "2"), new XAttribute("Position", positions.ToSplitString(" ")),
+                new XAttribute("HitCount", Enumerable.Range(1, positions.Count).ToSplitString(","))));
+            foreach (var norm in matchNorms.Where(x => x.Name.Contains("复式匹配")))
+            {
+                model.Add(new XElement(elementName, new XAttribute("Norm", norm.Name), new XAttribute("ID", (id++).ToString()),
+                    new XAttribute("Name", norm.Name), new XAttribute("Type", "3"), new XAttribute("Panel", Math.Min(groups.Count + 1, 15).ToString())));
             }
             return model;
         }

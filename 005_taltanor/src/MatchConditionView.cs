@@ -24,6 +24,7 @@ namespace taltanor
         Dictionary<string, DataGroup_NormFushiConfition> _normConditions;
         Dictionary<string, DataGroupPart_NormCondition> _normConditions1;
         Dictionary<string, DataGroup_NormNumZongheConfition> _normConditions2;
+        Dictionary<string, DataGroup_PinJieCondition> _normConditions3;
         XElement _basicModel;
 
         public bool IsFrozen { get; set; }
@@ -60,6 +61,7 @@ namespace taltanor
             _normConditions = new Dictionary<string,DataGroup_NormFushiConfition>();
             _normConditions1 = new Dictionary<string, DataGroupPart_NormCondition>();
             _normConditions2 = new Dictionary<string, DataGroup_NormNumZongheConfition>();
+            _normConditions3 = new Dictionary<string, DataGroup_PinJieCondition>();
 
             List<LotteryDataNorm> normsList = CoreApp<LotteryApp, LotteryClient, CoreAppExtendProperties>.CurApp.CurClient.NormManager.GetDataNormList();
 
@@ -71,9 +73,9 @@ namespace taltanor
 
                 DataGroup_NormFushiConfition _unit = new DataGroup_NormFushiConfition(norm, ConditionPresentType.Auto);
                 _unit.D2.Visibility = Visibility.Collapsed;
-                // The pk10 family places the editor by its Panel attribute. The other families use
-                // the play type and the norm name instead.
-                if (Public.fenlei.ToLower().Contains("pk10"))
+                // The pk10 family places the fushi editor of a 复式匹配 norm by its Panel attribute.
+                // The other families use the play type and the norm name instead.
+                if (Public.fenlei.ToLower().Contains("pk10") && itemXml.Attribute("Norm").Value.Contains("复式匹配"))
                 {
                     this.fushipanel.Visibility = Visibility.Collapsed;
                     _unit.pk10AllPanel.Visibility = Visibility.Visible;
@@ -265,6 +267,14 @@ namespace taltanor
                     this.left2.Children.Add(normPart);
                     normPart.LoadXml(itemXml);
                 }
+                if (itemXml.Attribute("Norm").Value.Contains("拼接"))
+                {
+                    // 拼接条件：指标的各位置数为二、三或四位拼接
+                    DataGroup_PinJieCondition pinJie = new DataGroup_PinJieCondition(norm, (norm.MaxValue + 1) + "d");
+                    pinJie.ConditionTitle = itemXml.Attribute("Name").Value;
+                    _normConditions3.Add(itemXml.Attribute("ID").Value, pinJie);
+                    this.right2.Children.Add(pinJie);
+                }
             }
 
         }
@@ -300,7 +310,7 @@ namespace taltanor
         }
 
         /// <summary>
-        /// Collects the expressions of the enabled editors in this order: fushi, part, then
+        /// Collects the expressions of the enabled editors in this order: fushi and 拼接, part, then
         /// combined. The first expression with Result -1 stops the scan and returns -1 with its
         /// title and remarks. Result 0 is skipped, and any other value contributes its Data.
         /// </summary>
@@ -310,7 +320,7 @@ namespace taltanor
 
             List<string> result = new List<string>();
 
-            foreach (var item in _normConditions.Values)
+            foreach (IGroupCondition item in _normConditions.Values.Cast<IGroupCondition>().Concat(_normConditions3.Values))
             {
                 if (item.IsConditionEnabled)
                 {
@@ -437,6 +447,11 @@ namespace taltanor
                     cd.Value.IsConditionEnabled = true;
                     cd.Value.Value = "";
                     cd.Value.Clear();
+                }
+            if (_normConditions3 != null)
+                foreach (var cd in _normConditions3)
+                {
+                    cd.Value.Value = "";
                 }
         }
         private void Button_Reset_Click(object sender, RoutedEventArgs e)

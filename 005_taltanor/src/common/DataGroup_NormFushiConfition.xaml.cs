@@ -115,6 +115,8 @@ namespace taltanor.common
             // Set after the layout is built because the setter reads the category to decide which
             // close button shows.
             this.CanConditionDelete = true;
+            // 命中个数默认为全部位置（与清空时相同），使条件一建好就能编译
+            this.CloseButton_Click_1(null, null);
         }
 
         private void Clearbutton_Click(object sender, RoutedEventArgs e)
@@ -290,9 +292,9 @@ namespace taltanor.common
         {
             get
             {
-                // Strips the first and last character of the norm expression, e.g. "(1,2,3)"
-                // becomes "1,2,3". This assumes the expression is at least two characters long.
-                return this. Norm.Expression.Substring(1, Norm.Expression.Length - 2);
+                // The argument list of the norm expression, e.g. "顺子(万位,千位)" or "(万位,千位)"
+                // becomes "万位,千位". This assumes the expression ends with ")".
+                return this. Norm.Expression.Substring(Norm.Expression.IndexOf("(") + 1, Norm.Expression.Length - Norm.Expression.IndexOf("(") - 2);
             }
             set
             {                 

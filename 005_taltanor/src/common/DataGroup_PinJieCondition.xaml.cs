@@ -112,7 +112,7 @@ namespace taltanor.common {
         {
             get
             {
-                return Norm.Expression.Substring(1,Norm.Expression.Length-2).ToString();
+                return Norm.Expression.Substring(Norm.Expression.IndexOf("(") + 1, Norm.Expression.Length - Norm.Expression.IndexOf("(") - 2).ToString();
 
             }
             set
