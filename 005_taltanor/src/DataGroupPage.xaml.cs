@@ -63,6 +63,7 @@ namespace taltanor
             var playType = ComboBox_PlayType.SelectedItem as LotteryPlayType;
             if (playType == null)
                 return;
+            SaveConfig();
             CurrentPlayType = playType;
             GroupDataComponent_Result.CurrentPlayType = playType;
             // 条件页按玩法建立，换玩法后全部重建
@@ -115,7 +116,34 @@ namespace taltanor
                     break;
             }
             _pages.Add(type, page);
+            // 基本条件与扩展条件页恢复本玩法上次保存的条件
+            string config = page is DataGroup_BasicPage ? DataGroup_BasicPage.BASIC_GROUP : (page is DataGroup_ExtendPage ? DataGroup_ExtendPage.EXTEND_GROUP : null);
+            config = config == null ? "" : UserSettings.GetAttributeValue(CurrentPlayType.TypeName, "", config);
+            if (config != "")
+            {
+                (page as IGroupPage).SetConfig(XElement.Parse(config));
+            }
             return page;
+        }
+
+        /// <summary>
+        /// 用户彩种设置：各条件页的条件按页（Basic_Group、Extend_Group）和玩法名保存
+        /// </summary>
+        private SettingManager UserSettings
+        {
+            get { return CoreApp<LotteryApp, LotteryClient, CoreAppExtendProperties>.CurApp.CurClient.UserLotterySettings; }
+        }
+
+        /// <summary>
+        /// 保存基本条件与扩展条件页的条件（切换玩法与关闭时）
+        /// </summary>
+        private void SaveConfig()
+        {
+            foreach (var page in _pages.Values.Where(x => x is DataGroup_BasicPage || x is DataGroup_ExtendPage).Cast<IGroupPage>())
+            {
+                XElement config = page.GetConfig().Data as XElement;
+                UserSettings.SetAttributeValue(CurrentPlayType.TypeName, config.ToString(SaveOptions.DisableFormatting), config.Name.LocalName);
+            }
         }
 
         /// <summary>
@@ -301,6 +329,7 @@ namespace taltanor
 
         public void Release()
         {
+            SaveConfig();
             foreach (var page in _pages.Values.OfType<IPage>())
             {
                 page.Release();

@@ -627,10 +627,9 @@ namespace taltanor.common
 
             foreach (var xl in config.Elements())
             {
-                // Every child element is required to carry a Norm attribute, not only
-                // Norm_Condition, because its value is read before the element name is checked.
-                // Element names not listed below are skipped.
-                string normName = xl.Attribute("Norm").Value;
+                // Only Norm_Condition carries a Norm attribute; for the other elements normName is
+                // null. Element names not listed below are skipped.
+                string normName = (string)xl.Attribute("Norm");
                 if (xl.Name == "Norm_Condition")
                 {
                     // A saved indicator condition is restored only if the indicator is still in
