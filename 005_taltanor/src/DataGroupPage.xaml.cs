@@ -277,7 +277,7 @@ namespace taltanor
             TextBlock_ResultCount.Text = "共 " + (numbers == null ? 0 : numbers.Count) + " 组";
             // 组选玩法：直选结果转为组选（号码排序后去重）再计数
             if (CurrentPlayType.BeCombination)
-                GroupDataComponent_Result.ZhiZhuanZuAsync(list => TextBlock_ResultCount.Text = "共 " + list.Count + " 组");
+                GroupDataComponent_Result.ZhiZhuanZuAsync(list => TextBlock_ResultCount.Text = "共 " + (list == null ? 0 : list.Count) + " 组");
         }
 
         private void Button_Copy_Click(object sender, RoutedEventArgs e)
