@@ -67,12 +67,12 @@ namespace taltanor.Tests
             return app;
         }
 
-        static LotteryNormManager NewManager(string type, string extendPath = null)
+        internal static LotteryNormManager NewManager(string type, string extendPath = null)
         {
             return new LotteryNormManager(Load("NormConfig_" + type).ToString(), extendPath ?? Path.GetTempFileName() + ".xml");
         }
 
-        static LotteryData Draw(int term, LotteryData prev, params int[] numbers)
+        internal static LotteryData Draw(int term, LotteryData prev, params int[] numbers)
         {
             var d = new LotteryData(numbers.Length, prev) { Term = term };
             for (int i = 0; i < numbers.Length; i++) d.Data[i].Value = numbers[i];

@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using taltanor.CP.app;
 using taltanor.CP.core;
 using Xunit;
@@ -10,14 +7,6 @@ namespace taltanor.Tests
 {
     public class GroupPageTests
     {
-        static LotteryNormManager NewManager(string type)
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "005_taltanor"))) dir = dir.Parent;
-            string path = Path.Combine(dir.FullName, "005_taltanor", "src", "CP", "app", "Configs", "NormConfig_" + type + ".xml");
-            return new LotteryNormManager(XElement.Load(path).ToString(), Path.GetTempFileName() + ".xml");
-        }
-
         /// <summary>
         /// 匹配条件页的模板指标（匹配系列）都能计算；复式、拼接条件取指标参数为位置，在(相加(在(位置,号码)...),个数) 也能计算
         /// </summary>
@@ -28,7 +17,7 @@ namespace taltanor.Tests
         [InlineData("K3")]
         public void MatchTemplateNormsCompile(string type)
         {
-            var nm = NewManager(type);
+            var nm = EngineTests.NewManager(type);
             var norms = nm.GetDataNormList().Where(x => x.Group == "匹配系列").ToList();
             Assert.Contains(norms, x => x.Name.Contains("复式匹配"));
             Assert.Contains(norms, x => x.Name.Contains("跨度匹配"));

@@ -92,9 +92,7 @@ namespace taltanor.Tests
             typeof(CoreClient).GetProperty("PlanQunFaFormatManager").SetValue(client, new PlanQunFaFormat());
             var saved = client.DataManager.DataSource;
             LotteryData last = null;
-            client.DataManager.DataSource = draws.Select((d, t) => last = new LotteryData(d.Length, last) { Term = 1001 + t }).ToList();
-            for (int t = 0; t < draws.Length; t++)
-                for (int i = 0; i < draws[t].Length; i++) client.DataManager.DataSource[t].Data[i].Value = draws[t][i];
+            client.DataManager.DataSource = draws.Select((d, t) => last = EngineTests.Draw(1001 + t, last, d)).ToList();
             try
             {
                 var vm = new taltanor.ViewModels.PlanVerificationContentVModel(play) { NumStr = numbers, ClycleCount = 1 };
