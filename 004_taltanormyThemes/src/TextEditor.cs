@@ -141,7 +141,8 @@ namespace taltanor.myThemes
         {
             base.OnTextChanged(e);
             if (_isUpdatingText) return;
-            // Typing updates Value without rewriting the text; LostFocus shows the accepted value.
+            // Typing updates Value, kept within MinValue/MaxValue, without rewriting the text;
+            // LostFocus shows the accepted value.
             double v;
             _isUpdatingText = true;
             if (string.IsNullOrWhiteSpace(Text))
@@ -150,7 +151,7 @@ namespace taltanor.myThemes
             }
             else if (double.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out v))
             {
-                Value = v;
+                Value = Math.Max(MinValue, Math.Min(MaxValue, v));
             }
             _isUpdatingText = false;
         }
@@ -197,7 +198,7 @@ namespace taltanor.myThemes
         /// </summary>
         private void Step(double delta)
         {
-            Value = (double.IsNaN(Value) ? 0 : Value) + delta;
+            Value = Math.Max(MinValue, Math.Min(MaxValue, (double.IsNaN(Value) ? 0 : Value) + delta));
             UpdateText();
         }
     }

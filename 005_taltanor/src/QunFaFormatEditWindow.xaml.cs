@@ -277,10 +277,10 @@ namespace taltanor
                 var year = DateTime.Now.Year;
                 var mth = DateTime.Now.Month;
                 var day = DateTime.Now.Day;
-                // The term is prefixed with today's date as yyyyMMdd. For example, month 3 and day
-                // 7 give "0307" after the year, followed by lastLotteryData.Term.
-                text.Append(CoreApp.Current.CurrentLotteryInfo.Name + "第 【" + year +
-                            (mth < 10 ? "0" : "") + mth + (day < 10 ? "0" : "") + day +
+                // A term of up to 6 digits is prefixed with today's date as yyyyMMdd (month 3 and
+                // day 7 give "0307" after the year); a longer term holds its date and is shown as stored.
+                text.Append(CoreApp.Current.CurrentLotteryInfo.Name + "第 【" + (lastLotteryData.Term.ToString().Length > 6 ? "" : year +
+                            (mth < 10 ? "0" : "") + mth + (day < 10 ? "0" : "") + day) +
                              lastLotteryData.Term +
                             "】 期开奖号码：【" + lastLotteryData.DataString + "】");
                 text.Append("\r\n");
@@ -356,8 +356,8 @@ namespace taltanor
                 var year = DateTime.Now.Year;
                 var mth = DateTime.Now.Month;
                 var day = DateTime.Now.Day;
-                text.Append(CoreApp.Current.CurrentLotteryInfo.Name + "第 【" + year +
-                          (mth < 10 ? "0" : "") + mth + (day < 10 ? "0" : "") + day +
+                text.Append(CoreApp.Current.CurrentLotteryInfo.Name + "第 【" + (lastLotteryData.Term.ToString().Length > 6 ? "" : year +
+                          (mth < 10 ? "0" : "") + mth + (day < 10 ? "0" : "") + day) +
                             lastLotteryData.Term +
                            "】 期开奖号码：【" + lastLotteryData.DataString + "】");
                 text.Append("\r\n");

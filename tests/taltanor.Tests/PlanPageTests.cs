@@ -82,8 +82,8 @@ namespace taltanor.Tests
             Assert.Equal("007期", new DMSMResult { StartTerm = 7, EndTerm = 7 }.GetPlanRegionString());
         }
 
-        /// <summary>计划验证: PlanVerificationContentVModel.RefushData with a cycle of one on the given draws and CoreApp.LoadBonus's table; each row's 盈亏.</summary>
-        static List<double> Verify(string play, string numbers, params int[][] draws)
+        /// <summary>计划验证: PlanVerificationContentVModel.RefushData with a cycle of one on the given draws and CoreApp.LoadBonus's table, under a lottery whose numbers run to maxNumber; each row's 盈亏.</summary>
+        static List<double> Verify(int maxNumber, string play, string numbers, params int[][] draws)
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(EngineTests).TypeHandle);
             var bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
@@ -91,6 +91,9 @@ namespace taltanor.Tests
             var client = CoreApp.Current.CurrentClient;
             typeof(CoreClient).GetProperty("PlanQunFaFormatManager").SetValue(client, new PlanQunFaFormat());
             var saved = client.DataManager.DataSource;
+            var info = CoreApp.Current.CurrentLotteryInfo;
+            var infos = info.NumberInfos;
+            typeof(LotteryInfo).GetProperty("NumberInfos").SetValue(info, draws[0].Select((x, i) => new LotteryNumberInfo("第" + i + "位", maxNumber, 0)).ToList());
             LotteryData last = null;
             client.DataManager.DataSource = draws.Select((d, t) => last = EngineTests.Draw(1001 + t, last, d)).ToList();
             try
@@ -102,6 +105,7 @@ namespace taltanor.Tests
             finally
             {
                 client.DataManager.DataSource = saved;
+                typeof(LotteryInfo).GetProperty("NumberInfos").SetValue(info, infos);
             }
         }
 
@@ -109,16 +113,18 @@ namespace taltanor.Tests
         public void VerificationPaysTheBonusEntryOfThePlayAndItsHit()
         {
             // 三星组选 pays 三星组三 on a pair and 三星组六 on three different numbers; two bets cost 4 a term.
-            Assert.Equal(new[] { 640 - 4.0, 320 - 4.0, -4, 0 }, Verify("三星组选", "112,123", new[] { 2, 1, 1, 0, 0 }, new[] { 3, 2, 1, 0, 0 }, new[] { 9, 9, 9, 0, 0 }));
+            Assert.Equal(new[] { 640 - 4.0, 320 - 4.0, -4, 0 }, Verify(9, "三星组选", "112,123", new[] { 2, 1, 1, 0, 0 }, new[] { 3, 2, 1, 0, 0 }, new[] { 9, 9, 9, 0, 0 }));
             // 不定位胆 looks at all five numbers, so it pays 五星不定位.
-            Assert.Equal(new[] { 3.8 - 2, -2, 0 }, Verify("不定位胆", "7", new[] { 0, 1, 2, 3, 7 }, new[] { 0, 1, 2, 3, 4 }));
+            Assert.Equal(new[] { 3.8 - 2, -2, 0 }, Verify(9, "不定位胆", "7", new[] { 0, 1, 2, 3, 7 }, new[] { 0, 1, 2, 3, 4 }));
         }
 
         [Fact]
         public void VerificationReadsEachDigitWithoutSpacesAsOneNumber()
         {
             // 定位胆 "123" is three bets on the first number: 2 hits, 5 misses.
-            Assert.Equal(new[] { 19.4 - 6, -6, 0 }, Verify("定位胆", "123", new[] { 2, 0, 0, 0, 0 }, new[] { 5, 0, 0, 0, 0 }));
+            Assert.Equal(new[] { 19.4 - 6, -6, 0 }, Verify(9, "定位胆", "123", new[] { 2, 0, 0, 0, 0 }, new[] { 5, 0, 0, 0, 0 }));
+            // Under 11选5 (numbers to 11) two characters are one number: "10,11" is two bets; 10 hits, 1 misses.
+            Assert.Equal(new[] { 19.4 - 4, -4, 0 }, Verify(11, "定位胆", "10,11", new[] { 10, 2, 3, 4, 5 }, new[] { 1, 2, 3, 4, 5 }));
         }
     }
 }

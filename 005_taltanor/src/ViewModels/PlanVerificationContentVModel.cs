@@ -237,7 +237,7 @@ namespace taltanor.ViewModels
         }
 
         /// <summary>
-        /// 解析计划号码：逗号、分号或换行分开各注；一注内以空格分开，无空格时每个字符一个号码（PK10 每两个字符一个号码）
+        /// 解析计划号码：逗号、分号或换行分开各注；一注内以空格分开，无空格时每个字符一个号码（号码到两位数的彩种，如 PK10、11选5，每两个字符一个号码）
         /// </summary>
         private List<int[]> ParseNumbers()
         {
@@ -245,7 +245,7 @@ namespace taltanor.ViewModels
             foreach (string item in (NumStr ?? "").Split(new char[] { ',', '，', ';', '；', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] parts = item.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                int width = Public.fenlei.ToLower().Contains("pk10") ? 2 : 1;
+                int width = CoreApp.Current.CurrentLotteryInfo.NumberInfos.Max(x => x.MaxValue) > 9 ? 2 : 1;
                 if (parts.Length == 1 && parts[0].Length > width)
                 {
                     parts = Enumerable.Range(0, parts[0].Length / width).Select(i => parts[0].Substring(i * width, width)).ToArray();
