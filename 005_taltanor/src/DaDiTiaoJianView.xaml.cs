@@ -22,14 +22,6 @@ namespace taltanor
 
         public LotteryPlayType CurrentPlayType { get; private set; }
 
-        public List<string> Position2d { get; set; }
-
-        public List<string> Position3d { get; set; }
-
-        public List<string> Position4d { get; set; }
-
-        public List<string> Position5d { get; set; }
-
         public bool IsCheck = false;
 
 
@@ -42,52 +34,10 @@ namespace taltanor
         public DadiTiaoJianView(LotteryPlayType currentPlayType)
         {
             this.CurrentPlayType = currentPlayType;
-            if (CurrentPlayType.TypeName == "后二玩法" || CurrentPlayType.TypeName == "前二玩法")
-            {
-                // splitNum is the number of digits in one bet: one per position, or two per
-                // position when the lottery category contains "pk10". For example, 后三玩法 under pk10
-                // gives 3 * 2 = 6, so "010203" is one bet. A play type not listed here keeps the
-                // initial value of 2.
-                splitNum = 2 * (Public.fenlei.ToLower().Contains("pk10") ? 2 : 1);
-            }
-            else if (CurrentPlayType.TypeName == "后三玩法" || CurrentPlayType.TypeName == "前三玩法")
-            {
-                splitNum = 3 * (Public.fenlei.ToLower().Contains("pk10") ? 2 : 1);
-            }
-            else if (CurrentPlayType.TypeName == "后四玩法" || CurrentPlayType.TypeName == "前四玩法")
-            {
-                splitNum = 4 * (Public.fenlei.ToLower().Contains("pk10") ? 2 : 1);
-            }
-            else if (CurrentPlayType.TypeName == "五星玩法" || CurrentPlayType.TypeName == "前五玩法")
-            {
-                splitNum = 5 * (Public.fenlei.ToLower().Contains("pk10") ? 2 : 1);
-            }
-
-            // The position names run from the highest digit to the lowest. GetFunctionMetadata
-            // pairs entry j with the j-th digit of each bet, so this order must match the digit
-            // order of the typed bets.
-            Position2d = new List<string>();
-            Position3d = new List<string>();
-            Position4d = new List<string>();
-            Position5d = new List<string>();
-
-            Position2d.Add("十位");
-            Position2d.Add("个位");
-
-            Position3d.Add("百位");
-            Position3d.Add("十位");
-            Position3d.Add("个位");
-
-            Position4d.Add("千位");
-            Position4d.Add("百位");
-            Position4d.Add("十位");
-            Position4d.Add("个位");
-
-            Position5d.Add("万位");
-            Position5d.Add("千位");
-            Position5d.Add("百位");
-            Position5d.Add("十位");
-            Position5d.Add("个位");
+            // splitNum is the number of digits in one bet: one per number of the play type, or two
+            // per number when the lottery category contains "pk10". For example, 后三玩法 under pk10
+            // gives 3 * 2 = 6, so "010203" is one bet.
+            splitNum = CurrentPlayType.NumberIndexs.Count * (Public.fenlei.ToLower().Contains("pk10") ? 2 : 1);
 
             InitializeComponent();
         }
@@ -733,26 +683,9 @@ namespace taltanor
             }
 
 
-            // For a play type not listed below, currentPosition stays empty. Each bet then has no
-            // position terms inside 相加.
-            List<string> currentPosition = new List<string>();
-
-            if (CurrentPlayType.TypeName == "后二玩法" || CurrentPlayType.TypeName == "前二玩法")
-            {
-                currentPosition = Position2d;
-            }
-            else if (CurrentPlayType.TypeName == "后三玩法" || CurrentPlayType.TypeName == "前三玩法")
-            {
-                currentPosition = Position3d;
-            }
-            else if (CurrentPlayType.TypeName == "后四玩法" || CurrentPlayType.TypeName == "前四玩法")
-            {
-                currentPosition = Position4d;
-            }
-            else if (CurrentPlayType.TypeName == "五星玩法" || CurrentPlayType.TypeName == "前五玩法")
-            {
-                currentPosition = Position5d;
-            }
+            // The positions are the play type's numbers as the lottery names them, in the digit
+            // order of the typed bets: 前三 gives 万位, 千位, 百位.
+            List<string> currentPosition = CurrentPlayType.NumberIndexs.Select(x => CoreApp.Current.CurrentLotteryInfo.NumberInfos[x].Name).ToList();
 
             #region "设置结果"
 
@@ -827,21 +760,22 @@ namespace taltanor
                                 }
                                 else
                                 {
-                                    // Without 组选, pk10 reads the character at index j of the
-                                    // stored string. Because "10" takes two characters, a value of
-                                    // 10 shifts the characters read for later positions.
-                                    if (item.Item1[i][j].ToString() == "1" && item.Item1[i].Substring(j, item.Item1[i].Length - j).Length > 1
-                                        && item.Item1[i][j + 1].ToString() == "0")
+                                    // Without 组选, pk10 reads the j-th number of the stored
+                                    // string as the 组选 branch reads them: "1023" gives 10, 2, 3.
+                                    int k = 0;
+                                    for (int n = 0; n < j; n++) k += (item.Item1[i][k] == '1' && k + 1 < item.Item1[i].Length && item.Item1[i][k + 1] == '0') || item.Item1[i][k] == '0' ? 2 : 1;
+                                    if (item.Item1[i][k].ToString() == "1" && item.Item1[i].Substring(k, item.Item1[i].Length - k).Length > 1
+                                        && item.Item1[i][k + 1].ToString() == "0")
                                     {
                                         result.Append("10");
                                     }
-                                    else if (item.Item1[i][j].ToString() == "0")
+                                    else if (item.Item1[i][k].ToString() == "0")
                                     {
-                                        result.Append(item.Item1[i][j + 1]);
+                                        result.Append(item.Item1[i][k + 1]);
                                     }
                                     else
                                     {
-                                        result.Append(item.Item1[i][j]);
+                                        result.Append(item.Item1[i][k]);
 
                                     }
                                 }

@@ -137,7 +137,7 @@ namespace taltanor
         }
 
         /// <summary>
-        /// 保存基本条件与扩展条件页的条件（切换玩法与关闭时）
+        /// 保存基本条件与扩展条件页的条件（切换玩法、开始缩水与关闭时）
         /// </summary>
         private void SaveConfig()
         {
@@ -243,6 +243,7 @@ namespace taltanor
 
         private void Button_BeginGroup_Click(object sender, RoutedEventArgs e)
         {
+            SaveConfig();
             ObjectResult metadata = GetFunctionMetadata();
             if (metadata.Result == -1)
             {

@@ -144,7 +144,7 @@ namespace taltanor
                     }
                     if (this.CurrentPlayType.TypeName == "后四玩法")
                     {
-                        _unit.TextEditor_Number4.Visibility = Visibility.Collapsed;
+                        _unit.TextEditor_Number5.Visibility = Visibility.Collapsed;
                         _unit._4d.IsChecked = true;
                         this.right1border.Visibility = Visibility.Collapsed;
                         this.right2border.Visibility = Visibility.Collapsed;

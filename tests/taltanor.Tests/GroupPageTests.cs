@@ -19,7 +19,8 @@ namespace taltanor.Tests
         {
             var nm = EngineTests.NewManager(type);
             var norms = nm.GetDataNormList().Where(x => x.Group == "匹配系列").ToList();
-            Assert.Contains(norms, x => x.Name.Contains("复式匹配"));
+            // The 复式 editor reads one character a number, so 11选5 (numbers to 11) gets none.
+            Assert.Equal(type != "P11X5", norms.Any(x => x.Name.Contains("复式匹配")));
             Assert.Contains(norms, x => x.Name.Contains("跨度匹配"));
             foreach (var norm in norms)
             {

@@ -209,17 +209,20 @@ namespace taltanor.common {
                         }
                         else
                         {
-                            if (arrCurr[i][j].ToString() == "1" && arrCurr[i].Substring(j, arrCurr[i].Length - j).Length > 1 && arrCurr[i][j + 1].ToString() == "0")
+                            // The j-th number of the bet, read as above: "1023" gives 10, 2, 3.
+                            int k = 0;
+                            for (int n = 0; n < j; n++) k += (arrCurr[i][k] == '1' && k + 1 < arrCurr[i].Length && arrCurr[i][k + 1] == '0') || arrCurr[i][k] == '0' ? 2 : 1;
+                            if (arrCurr[i][k].ToString() == "1" && arrCurr[i].Substring(k, arrCurr[i].Length - k).Length > 1 && arrCurr[i][k + 1].ToString() == "0")
                             {
                                  str.Append( "10");
                             }
-                            else if (arrCurr[i][j].ToString() == "0")
+                            else if (arrCurr[i][k].ToString() == "0")
                             {
-                                 str.Append(arrCurr[i][j + 1]);
+                                 str.Append(arrCurr[i][k + 1]);
                             }
                             else
                             {
-                                str.Append(arrCurr[i][j]);
+                                str.Append(arrCurr[i][k]);
                             }
                         }
                     }
