@@ -36,15 +36,14 @@ namespace myDataTypeDefi
             {
                 WebClient myWebclient = new WebClient(); //创建WebClient实例myWebClient
 
-                // Saves under data in the current directory, not in the path given to the
-                // constructor; the data directory must already exist.
-                string fileName = Environment.CurrentDirectory + "\\data\\" + file;
+                // Saves in the directory given to the constructor.
+                string fileName = System.IO.Path.Combine(path, file);
               
                 this.file = fileName;
               
                 // The call returns before the download ends, so file names a file that may still
                 // be partial; errors during the transfer do not reach this catch.
-                myWebclient.DownloadFileAsync(u, fileName);    //下载文件到当前路径
+                myWebclient.DownloadFileAsync(u, fileName);    //下载文件到保存的目录
 
                 //这是一个事件，当下载的比例改变时返回对应的在ProgressChangedEventArgs e加入一个百分比对象
 
