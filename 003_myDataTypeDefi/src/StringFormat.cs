@@ -48,8 +48,8 @@ namespace myDataTypeDefi
 
         public static bool MatchEmail(string str)
         {
-            // Not anchored, so the check passes when any part of str looks like an address.
-            return Regex.IsMatch(str, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+            // Anchored, so the check passes only when the whole of str looks like an address.
+            return Regex.IsMatch(str, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
         }
 
         public static string GetByteString(this string source, Encoding encode = null)
