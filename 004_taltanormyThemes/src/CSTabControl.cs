@@ -760,9 +760,14 @@ namespace taltanor.myThemes
 
 
 
-            // The previous index is kept if it is still in range and above 0. Otherwise the last
+            // A selected tab that is still in Items stays selected at its current index. Else the
+            // previous index is kept if it is still in range and above 0. Otherwise the last
             // tab is selected, or nothing when Items is empty.
-            if (Items.Count > SelectedIndex && SelectedIndex > 0)
+            if (SelectedItem != null && Items.Contains(SelectedItem))
+            {
+                SelectedIndex = Items.IndexOf(SelectedItem);
+            }
+            else if (Items.Count > SelectedIndex && SelectedIndex > 0)
             {
                 SelectedItem = Items[SelectedIndex];
             }
