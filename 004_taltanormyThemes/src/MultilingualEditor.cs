@@ -98,6 +98,7 @@ namespace taltanor.myThemes
         {
             if (_itemsPanel == null || _items == null) return;
             _itemsPanel.RowDefinitions.Clear();
+            _itemsPanel.Children.Clear();
             int row = 0;
             foreach (MultilingualItem value in this._items.Values)
             {
