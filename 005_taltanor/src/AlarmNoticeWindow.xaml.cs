@@ -26,6 +26,7 @@ namespace taltanor
         /// </summary>
         private static AlarmNoticeWindow _alarmWindow = null;
         private DispatcherTimer _timer = null;
+        private bool _isReplaced = false;
 
         /// <summary>
         /// 注意警报信息界面接受到的信息
@@ -54,7 +55,8 @@ namespace taltanor
         {
             if (_alarmWindow != null)
             {
-                // The window cancels its own closing, so this call only hides the earlier window.
+                // The earlier window is marked as replaced, so this call really closes it.
+                _alarmWindow._isReplaced = true;
                 _alarmWindow.Close();
             }
 
@@ -87,11 +89,16 @@ namespace taltanor
         }
 
         /// <summary>
-        /// Closing is cancelled and the window is hidden, so Close() does not raise Closed for this
-        /// window.
+        /// Unless the window is being replaced, closing is cancelled and the window is hidden, so
+        /// Close() does not raise Closed for this window.
         /// </summary>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
+            if (_isReplaced)
+            {
+                base.OnClosing(e);
+                return;
+            }
             e.Cancel = true;
             this.Hide();
         }
