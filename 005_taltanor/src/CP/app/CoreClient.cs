@@ -345,7 +345,7 @@ namespace taltanor.CP.app
             }
 
             UserSettings = new SettingManager(AppDomain.CurrentDomain.BaseDirectory + "data\\Demo_Settings_" + Public.cName + ".xml", true);
-            UserLotterySettings = new SettingManager(AppDomain.CurrentDomain.BaseDirectory + "data\\Demo_Settings_" + Public.cName + ".xml", true);
+            UserLotterySettings = UserSettings;
             // The data manager must exist and be loaded before the first fetch, because
             // CheckAppState imports into it straight away.
             DataManager = CreateDataSourceManager();
