@@ -117,9 +117,9 @@ namespace taltanor.CP.app
                     return;
                 }
                 _curParameterCopy = value;
-                // The raised name differs from this property's name, so bindings listen for
-                // "CurrentParameter".
-                RaisePropertyChanged("CurrentParameter");
+                // The raised name matches this property's name, so bindings listen for
+                // "CurParameterCopy".
+                RaisePropertyChanged("CurParameterCopy");
             }
         }
         #endregion
