@@ -370,14 +370,14 @@ namespace taltanor.CP.app
                 }
                 return true;
             }
-            // Distinct mode only checks for repeats, not FN membership.
+            // Distinct mode checks for repeats and FN membership.
             if (IsDiff)
             {
                 List<int> diffCheck = new List<int>();
                 for (int i = 0; i < numberItem.Length; i++)
                 {
                     int num = numberItem[i];
-                    if (diffCheck.Contains(num))
+                    if (diffCheck.Contains(num) || Norms[i].FN.Contains(num))
                     {
                         return false;
                     }
