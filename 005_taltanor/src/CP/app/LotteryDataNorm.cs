@@ -148,8 +148,8 @@ namespace taltanor.CP.app
             return configNorm;
         }
         /// <summary>
-        /// Copies the lists so edits to the clone do not touch this instance; EnablePlan and
-        /// MapType are not copied and keep their defaults.
+        /// Copies the lists so edits to the clone do not touch this instance; MapType is not
+        /// copied and keeps its default.
         /// </summary>
         public LotteryDataNorm DeepClone()
         {
@@ -163,6 +163,7 @@ namespace taltanor.CP.app
             newNorm.MaxValue = (float)MaxValue;
             newNorm.MinValue = (float)MinValue;
             newNorm.Group = Group;
+            newNorm.EnablePlan = EnablePlan;
             var tFN = FN != null ? FN.ToList() : null;
             newNorm.FN = tFN;
             var tList = DependencyNormNames != null ? new List<string>(DependencyNormNames) : null;
