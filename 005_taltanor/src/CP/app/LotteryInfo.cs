@@ -133,11 +133,11 @@ namespace taltanor.CP.app
                     }else if (TermFormat == 1)
                     {
                         int termLen = currentTerm.Length;
-                        int termNumber = Convert.ToInt32(currentTerm.Substring(0)) + count;
+                        int termNumber = Convert.ToInt32(currentTerm.Substring(5)) + count;
 
                         if (termNumber <= TermClycle)
                         {
-                            return currentTerm.Substring(0, 0) + termNumber.ToString().PadLeft(termLen, '0');
+                            return currentTerm.Substring(0, 5) + termNumber.ToString().PadLeft(termLen - 5, '0');
                         }
                         else
                         {
@@ -147,7 +147,7 @@ namespace taltanor.CP.app
                             int daynum = Convert.ToInt32(currentTerm.Substring(2, 3)) + (termNumber - 1) / TermClycle;
                             // An exact multiple of the cycle maps to the last slot, not 0.
                             int subnum = termNumber % TermClycle; if (subnum == 0) subnum = TermClycle;
-                            return currentTerm.Substring(0, 2) + daynum.ToString("D3") + subnum.ToString().PadLeft(termLen, '0');
+                            return currentTerm.Substring(0, 2) + daynum.ToString("D3") + subnum.ToString().PadLeft(termLen - 5, '0');
                         }
                     }
                 }
