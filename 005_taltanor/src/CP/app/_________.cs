@@ -117,7 +117,7 @@ namespace taltanor.CP.app
                 if (_curParameterCopy == value)
                     return;
                 _curParameterCopy = value;
-                RaisePropertyChanged("CurrentParameter");
+                RaisePropertyChanged("CurParameterCopy");
             }
         }
 
