@@ -23,6 +23,7 @@ namespace taltanor.Tests
         [InlineData("取模(和值,4)", 3)]       // named norm expanded: (3+7+5)%4
         [InlineData("相除(a,相减(b,b))", float.NaN)]
         [InlineData("跨度(a,b,c)", 4)]
+        [InlineData("相加(a[0,0],b)", 10)]   // a variable with two indices is one argument
         public void Arithmetic(string expr, float expected) => Assert.Equal(expected, Eval(expr, 3, 7, 5));
 
         [Theory]

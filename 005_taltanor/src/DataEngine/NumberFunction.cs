@@ -379,11 +379,11 @@ namespace taltanor.DataEngine
                 char c = packParameterString[i];
                 currentIndex++;
                 lastIndex++;
-                if (c == '(')
+                if (c == '(' || c == '[')
                 {
                     blanketStackCount++;
                 }
-                else if (c == ')')
+                else if (c == ')' || c == ']')
                 {
                     blanketStackCount--;
                 }
