@@ -41,11 +41,13 @@ namespace taltanor.DataEngine
             float last = _functions[0].GetData();
             for (int i = 1; i < _functions.Length; i++)
             {
-                // Every later argument is compared with the first, not with the one before it.
-                if (last > _functions[i].GetData())
+                // Every later argument is compared with the one before it.
+                float current = _functions[i].GetData();
+                if (last > current)
                 {
                     return 0;
                 }
+                last = current;
             }
             return 1;
         }
