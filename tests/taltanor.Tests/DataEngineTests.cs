@@ -29,6 +29,7 @@ namespace taltanor.Tests
         [Theory]
         [InlineData("大于(b,a,c)", 1)]
         [InlineData("小等于(a,b,c)", 0)]
+        [InlineData("小于(a,b,c)", 0)]
         [InlineData("不等于(c,a,b)", 1)]
         [InlineData("等于(a,b)", 0)]
         public void Comparison(string expr, float expected) => Assert.Equal(expected, Eval(expr, 3, 7, 5));

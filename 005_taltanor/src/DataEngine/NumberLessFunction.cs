@@ -41,12 +41,13 @@ namespace taltanor.DataEngine
             float last = _functions[0].GetData();
             for (int i = 1; i < _functions.Length; i++)
             {
-                // Only the first argument is compared; the others are not compared with each
-                // other.
-                if (last >= _functions[i].GetData())
+                // Each argument is compared with the one before it.
+                float current = _functions[i].GetData();
+                if (last >= current)
                 {
                     return 0;
                 }
+                last = current;
             }
             return 1;
         }
