@@ -31,6 +31,7 @@ namespace taltanor.Tests
         [InlineData("小等于(a,b,c)", 0)]
         [InlineData("小于(a,b,c)", 0)]
         [InlineData("不等于(c,a,b)", 1)]
+        [InlineData("不等于(a,b,b)", 0)]
         [InlineData("等于(a,b)", 0)]
         public void Comparison(string expr, float expected) => Assert.Equal(expected, Eval(expr, 3, 7, 5));
 

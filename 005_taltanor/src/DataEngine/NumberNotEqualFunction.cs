@@ -41,11 +41,13 @@ namespace taltanor.DataEngine
             float last = _functions[0].GetData();
             for (int i = 1; i < _functions.Length; i++)
             {
-                // A NaN first argument never compares equal, so the result is then 1.
-                if (last == _functions[i].GetData())
+                // A NaN never compares equal, so a pair holding NaN counts as unequal.
+                float current = _functions[i].GetData();
+                if (last == current)
                 {
                     return 0;
                 }
+                last = current;
             }
             return 1;
         }
