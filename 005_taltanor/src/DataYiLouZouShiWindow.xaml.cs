@@ -335,7 +335,8 @@ namespace taltanor
                 {
                     var itemList = _data[selectedItem];
                     // The capacity is only a hint. If itemList ends before DataDuring draws are
-                    // covered, currentData is shorter than DataDuring, and item[i] below throws.
+                    // covered, currentData is shorter than DataDuring, and item[i] below is read
+                    // only within its length.
                     List<int> currentData = new List<int>(DataDuring);
                     int totleLen = 0;
                     foreach (var tempItem in itemList)
@@ -376,7 +377,7 @@ namespace taltanor
                     bool hasOne = false;
                     foreach (var item in list)
                     {
-                        if (item[i] == 1)
+                        if (i < item.Count && item[i] == 1)
                         {
                             hasOne = true;
                             break;
