@@ -37,9 +37,9 @@ namespace taltanor
 
                 // The newest draw is assumed to be the last element.
                 LotteryData lastD = _dataSource[_dataSource.Count - 1];
-                int Year = DateTime.Now.Year;
-                int Month = DateTime.Now.Month;
-                int Day = DateTime.Now.Day;
+                int Year = lastD.TermDate.Year;
+                int Month = lastD.TermDate.Month;
+                int Day = lastD.TermDate.Day;
                 string str = "0000";
                 string istr = "";
 
@@ -50,8 +50,7 @@ namespace taltanor
                     istr = str.Substring(0, 4 - lastD.Term.ToString().Length);
                 }
                 // A term longer than yyMMdd already holds its date and is shown as stored.
-                // The date prefix comes from the local clock, not from TermDate, so it gives the
-                // current day's date.
+                // The date prefix comes from TermDate, so it gives the draw's date.
                 IssueText.Text = lastD.Term.ToString().Length > 6 ? lastD.Term.ToString() : Year.ToString() + (Month < 10 ? "0" : "") + Month.ToString() + (Day < 10 ? "0" : "") + Day.ToString() + istr + lastD.Term.ToString();
                 // Draw numbers are shown comma-separated instead of space-separated.
                 WinningText.Text = lastD.DataString.Replace(" ",",");
