@@ -265,9 +265,19 @@ namespace taltanor
                     {
                         if (e.Error == null)
                         {
-                            XElement root = XElement.Parse(e.Result);
-                            string ip = root.Element("IP").Value;
-                            string url = root.Element("Url").Value;
+                            string ip, url;
+                            try
+                            {
+                                XElement root = XElement.Parse(e.Result);
+                                ip = root.Element("IP").Value;
+                                url = root.Element("Url").Value;
+                            }
+                            catch (Exception exc)
+                            {
+                                ChangedBusyState(false);
+                                MessageBox.Show(exc.Message, "网络错误", Window.GetWindow(this), CSMesType.Warning);
+                                return;
+                            }
 
                             if (CoreApp.Current.ServiceIP == ip)
                             {
