@@ -124,6 +124,7 @@ namespace taltanor
                     // The editor is registered even when Panel is missing or matches no slot. It
                     // is then shown nowhere but still feeds GetFunctionMetadata and Reset.
                     _normConditions.Add(itemXml.Attribute("ID").Value, _unit);
+                    _unit.LoadXml(itemXml);
                 }
                 else
                 {
