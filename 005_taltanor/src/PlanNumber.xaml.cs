@@ -199,9 +199,9 @@ namespace taltanor
                         var newItem = new List<byte>(count);
 
                         // All separators are removed and the digits are then cut by width.
-                        // String.Replace throws on an empty old value, so if any client separator
-                        // is empty this line throws and the method returns null.
-                        string strTemp = itemData.Replace(LotteryApp.CurApp.CurClient.ZHSplit, "").Replace(LotteryApp.CurApp.CurClient.ZFHSplit, "").Replace(LotteryApp.CurApp.CurClient.FHSplit, "").Replace(" ", "").Replace(",", "").Replace("-", "").Replace("|", "").Replace("+", "").Replace(":", "");
+                        // String.Replace throws on an empty old value, so an empty client separator
+                        // is replaced by a space, which is removed anyway.
+                        string strTemp = itemData.Replace(LotteryApp.CurApp.CurClient.ZHSplit == "" ? " " : LotteryApp.CurApp.CurClient.ZHSplit, "").Replace(LotteryApp.CurApp.CurClient.ZFHSplit == "" ? " " : LotteryApp.CurApp.CurClient.ZFHSplit, "").Replace(LotteryApp.CurApp.CurClient.FHSplit == "" ? " " : LotteryApp.CurApp.CurClient.FHSplit, "").Replace(" ", "").Replace(",", "").Replace("-", "").Replace("|", "").Replace("+", "").Replace(":", "");
 
                         for (int i = 0; i < strTemp.Length; i += numberlen)
                         {
@@ -398,11 +398,12 @@ namespace taltanor
 
         private void ShowGroupData()
         {
-            // An empty result shows a gray placeholder. It does not clear the otck cache.
+            // An empty result shows a gray placeholder and records it in the otck cache.
             if (GroupNumbers == null || _groupNumbers == null || _groupNumbers.Count == 0)
             {
                 this.mytex.Foreground = Brushes.Gray;
                 this.mytex.Text = "没有符合过滤条件的组号...";
+                otck = this.mytex.Text;
             }
             else
             {
@@ -601,7 +602,6 @@ namespace taltanor
                         }
                         groupNumbers.AddRange(list);
                     }
-                    this._groupNumbers.Clear();
                     this._groupNumbers = groupNumbers;
 
                     this.Dispatcher.BeginInvoke(new Action(() =>
