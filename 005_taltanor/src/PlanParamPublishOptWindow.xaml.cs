@@ -92,10 +92,10 @@ namespace taltanor
                     return;
                 }
 
-                // Only the left list is cleared here. Rows from a previous run that are still in
-                // _planStateInfoList2 remain, and new results for auto-executed formulas are
-                // appended next to them.
+                // Both lists are cleared here, so rows from a previous run are not kept next to
+                // the new results.
                 _planStateInfoList.Clear();
+                _planStateInfoList2.Clear();
 
                 // While _computeKey is set, UpdateUI unbinds both grids and shows the progress
                 // indicator.
@@ -146,6 +146,8 @@ namespace taltanor
                             {
                                 Dispatcher.BeginInvoke(new Action(() =>
                                 {
+                                    if (computeKey != _computeKey) return;
+
                                     var result = new PlanStateInfo()
                                     {
                                         Parameter = pItem,
@@ -167,6 +169,8 @@ namespace taltanor
                             {
                                 Dispatcher.BeginInvoke(new Action(() =>
                                 {
+                                    if (computeKey != _computeKey) return;
+
                                     var result = new PlanStateInfo()
                                     {
                                         Parameter = pItem,
@@ -197,6 +201,17 @@ namespace taltanor
 
                         UpdateUI();
                     }));
+                };
+
+            bkWorker.RunWorkerCompleted += (s, ce) =>
+                {
+                    if (ce.Error == null || computeKey != _computeKey) return;
+
+                    this._computeKey = null;
+
+                    UpdateUI();
+
+                    CSMessageBox.Show(ce.Error.Message, "信息提示");
                 };
 
             bkWorker.RunWorkerAsync();
