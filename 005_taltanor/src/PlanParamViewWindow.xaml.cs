@@ -180,6 +180,10 @@ namespace taltanor
                         // row is built and added through the dispatcher.
                         this.Dispatcher.BeginInvoke(new Action(() =>
                         {
+                            if (computeKey != _computeKey)
+                            {
+                                return;
+                            }
                             PlanStateInfo info = new PlanStateInfo()
                             {
                                 Parameter = pItem,
