@@ -258,6 +258,10 @@ namespace taltanor
         private void DataGrid_Main_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             QunInfo barQQ = this.DataGrid_Main.SelectedItem as QunInfo;
+            if (barQQ == null)
+            {
+                return;
+            }
             // This toggles whichever row is currently selected.
             barQQ.IsCheck = !barQQ.IsCheck;
         }
@@ -285,6 +289,10 @@ namespace taltanor
         private void DataGrid_Main_MouseDown(object sender, MouseButtonEventArgs e)
         {
             QunInfo barQQ = this.DataGrid_Main.SelectedItem as QunInfo;
+            if (barQQ == null)
+            {
+                return;
+            }
             // This toggles whichever row is currently selected.
             barQQ.IsCheck = !barQQ.IsCheck;
         }
