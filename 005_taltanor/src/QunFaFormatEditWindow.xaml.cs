@@ -110,7 +110,7 @@ namespace taltanor
             LotteryCoreApp.CurApp.CurClient.PlanQunFaFormatManager.ErrorNick = TextEditor_ErrorNick.Text;
             LotteryCoreApp.CurApp.CurClient.PlanQunFaFormatManager.WaitNick = TextEditor_WaitNick.Text;
 
-            LotteryCoreApp.CurApp.CurClient.PlanQunFaFormatManager.SplitString1 = TextEditor_SplitChar2.Text;
+            LotteryCoreApp.CurApp.CurClient.PlanQunFaFormatManager.SplitString1 = TextEditor_SplitChar1.Text;
             LotteryCoreApp.CurApp.CurClient.PlanQunFaFormatManager.SplitString2 = TextEditor_SplitChar2.Text;
             LotteryCoreApp.CurApp.CurClient.PlanQunFaFormatManager.SendDelay = (int)NumberEditor_SendDelay.Value;
             LotteryCoreApp.CurApp.CurClient.PlanQunFaFormatManager.SendFirstDelay = (int)NumberEditor_SendFirstDelay.Value;
