@@ -267,7 +267,7 @@ namespace taltanor.ViewModels
                 double Probability = Num6;
 
                 double Ps = targetcount * 1.0 / allcount;
-                Probability = Probability * 1.0 / 100;
+                Probability = Math.Min(Probability * 1.0 / 100, 1);
                 double Period = 0;
 
                 int i = 0;
