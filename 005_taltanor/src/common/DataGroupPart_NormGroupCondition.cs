@@ -118,8 +118,11 @@ namespace taltanor.common
                     sb.Append(exp.Data.ToString()).Append(","); 
                 }
                 // Trims the trailing comma left by the loop. With no child conditions the builder
-                // is empty, so Remove(-1, 1) throws ArgumentOutOfRangeException; an empty group
-                // never yields an expression.
+                // is empty, so an empty group returns an error result instead of an expression.
+                if (sb.Length == 0)
+                {
+                    return new ConditionExpData(-1, sb.ToString(), ConditionTitle + "：不能为空！");
+                }
                 sb.Remove(sb.Length - 1, 1);
                 StringBuilder sb1 = new StringBuilder();
                 if (GroupLuoJi == 1)
