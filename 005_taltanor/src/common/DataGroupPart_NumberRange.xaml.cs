@@ -322,11 +322,11 @@ namespace taltanor.common
                 else
                 {
                     // Fixed mode builds one "在" term per chosen number over all positions and
-                    // joins them with "或". For example, numbers 3 and 5 over A and B give
-                    // 或(在(3,A,B),在(5,A,B)).
+                    // joins them with "并". For example, numbers 3 and 5 over A and B give
+                    // 并(在(3,A,B),在(5,A,B)).
                     if (ns.Count > 1)
                     {
-                        str.Append("或(");
+                        str.Append("并(");
                     }
                     foreach (int n in ns)
                     {
