@@ -480,6 +480,15 @@ namespace taltanor.common
                 element4.Add(element5);
             }
             element.Add(element4);
+            System.Xml.Linq.XElement element6 = new System.Xml.Linq.XElement("FushiConditions");
+            foreach (KeyValuePair<string, DataGroup_NormFushiConfition> pair3 in this._fushiConditions)
+            {
+                System.Xml.Linq.XElement element7 = pair3.Value.ToXml();
+                element7.Name = "FushiConditions";
+                element7.Add(new System.Xml.Linq.XAttribute("ID", pair3.Key));
+                element6.Add(element7);
+            }
+            element.Add(element6);
             result.Result = 1;
             result.Data = element;
             return result;

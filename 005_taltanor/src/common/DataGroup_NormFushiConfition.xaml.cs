@@ -439,9 +439,38 @@ namespace taltanor.common
         }
         int _groupLuoJi = 1;
         int isUpdateCount = 1;
+        /// <summary>
+        /// Restores what ToXml saved. A template entry carries none of these attributes and
+        /// leaves the editor as it is.
+        /// </summary>
         public void LoadXml(XElement config)
         {
-            
+            if (config.Attribute("Number1") != null)
+            {
+                this.TextEditor_Number.Text = config.Attribute("Number1").Value;
+                this.TextEditor_Number2.Text = config.Attribute("Number2").Value;
+                this.TextEditor_Number3.Text = config.Attribute("Number3").Value;
+                this.TextEditor_Number4.Text = config.Attribute("Number4").Value;
+                this.TextEditor_Number5.Text = config.Attribute("Number5").Value;
+            }
+            var checkedButtons = config.Attribute("CheckedButtons");
+            if (checkedButtons != null)
+            {
+                var buttons = ToggleButtons.ToList();
+                for (int i = 0; i < buttons.Count && i < checkedButtons.Value.Length; i++)
+                {
+                    buttons[i].IsChecked = checkedButtons.Value[i] == '1';
+                }
+                this.ToggleButton_Click(null, null);
+            }
+        }
+
+        /// <summary>
+        /// The rank buttons, then the hit-count buttons of both layouts.
+        /// </summary>
+        private IEnumerable<ToggleButton> ToggleButtons
+        {
+            get { return Nums.Concat(WrapPanel_Number1.Children.OfType<ToggleButton>()).Concat(WrapPanel_Number.Children.OfType<ToggleButton>()); }
         }
         /// <summary>
         /// 命中个数确定
@@ -487,12 +516,18 @@ namespace taltanor.common
 
         public XElement ToXml()
         {
-            // Only the title, enabled flag and group type are saved. The typed digits and toggle
-            // states are not written, and LoadXml reads nothing back.
+            // The typed digits and the toggle states are saved as well, so LoadXml can bring the
+            // condition back.
             return new XElement("NormGroupCondition",
                new XAttribute("ConditionTitle", this.ConditionTitle),
                new XAttribute("IsConditionEnabled", this.IsConditionEnabled.ToString()),
-               new XAttribute("GroupLuoJi", this.GroupLuoJi)
+               new XAttribute("GroupLuoJi", this.GroupLuoJi),
+               new XAttribute("Number1", this.TextEditor_Number.Text),
+               new XAttribute("Number2", this.TextEditor_Number2.Text),
+               new XAttribute("Number3", this.TextEditor_Number3.Text),
+               new XAttribute("Number4", this.TextEditor_Number4.Text),
+               new XAttribute("Number5", this.TextEditor_Number5.Text),
+               new XAttribute("CheckedButtons", string.Concat(ToggleButtons.Select(x => x.IsChecked == true ? "1" : "0")))
                );
         }
 
