@@ -648,7 +648,7 @@ namespace taltanor.common
                     // Range items are never created here. A saved entry only refills an existing
                     // one with the same Group and RangeType name, so nothing is restored when
                     // single-code conditions were not enabled in the constructor.
-                    var range = _numberRangeItems.FirstOrDefault(
+                    var range = _numberRangeItems == null ? null : _numberRangeItems.FirstOrDefault(
                   x => x.Group == xl.Attribute("Group").Value &&
                       x.RangeType.ToString() == xl.Attribute("RangeType").Value
                   );
