@@ -133,6 +133,7 @@ namespace taltanor.common
             {
                 n.IsChecked = false;
             }
+            _needUpdateExpression = true;
         }
 
         private void Selectbutton_Click(object sender, RoutedEventArgs e)
@@ -142,13 +143,14 @@ namespace taltanor.common
                 return;
             }
            var btn= sender as System.Windows.Controls.Button;
-            // Checks every button in the clicked row. It does not set _needUpdateExpression,
-            // unlike ToggleButton_Click.
+            // Checks every button in the clicked row and sets _needUpdateExpression, like
+            // ToggleButton_Click.
             var tgs= Nums.Where(t => t.Tag.ToString() == btn.Tag.ToString());
             foreach(var n in tgs)
             {
                 n.IsChecked = true;
             }
+            _needUpdateExpression = true;
         }
         private string GetHeaderText(int index)
         {
@@ -558,14 +560,9 @@ namespace taltanor.common
 
         private void UpdateStatus()
         {
-            // The cache is marked stale only while some editor still holds text. Clearing every
-            // editor leaves the old expression in place, but Value then becomes empty.
-            if (!string.IsNullOrEmpty(TextEditor_Number.Text)|| !string.IsNullOrEmpty(TextEditor_Number2.Text)||
-                !string.IsNullOrEmpty(TextEditor_Number3.Text) || !string.IsNullOrEmpty(TextEditor_Number4.Text) ||
-                !string.IsNullOrEmpty(TextEditor_Number5.Text))
-            {
-                this._needUpdateExpression = true;
-            }
+            // The cache is marked stale on every text change. Clearing every editor makes Value
+            // empty, so the rebuilt expression is empty.
+            this._needUpdateExpression = true;
         }
 
        
@@ -623,8 +620,8 @@ namespace taltanor.common
                     }
                 }
 
-                // All rank buttons are unchecked. _needUpdateExpression and isUpdateCount are not
-                // touched by this reset.
+                // All rank buttons are unchecked. _needUpdateExpression and isUpdateCount are
+                // refreshed after the reset.
                 for(var n = 0; n < this.Nums.Count; n++)
                 {
                     this.Nums[n].IsChecked = false;
@@ -648,6 +645,7 @@ namespace taltanor.common
                     }
                 }
             }
+            this.ToggleButton_Click(null, null);
         }
     }
 }
