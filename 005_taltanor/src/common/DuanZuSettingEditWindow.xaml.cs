@@ -213,6 +213,10 @@ namespace taltanor.common
                 // yield no empty entries.
                 list = Position.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 List<string> list2 = Value.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                if (list.Count == 0)
+                {
+                    return new ConditionExpData(-1, null, "条件输入错误！");
+                }
                 StringBuilder condition = new StringBuilder();
                 // Example: Position "A B", Value "1-2", HitCount "1" gives
                 // 在(相加(并(不在(A,1),不在(B,1)),并(不在(A,2),不在(B,2))),1). Each number set becomes one 并
