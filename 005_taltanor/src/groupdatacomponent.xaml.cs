@@ -205,12 +205,9 @@ namespace taltanor
                         {
                            
                             List<byte> groupNumber = new List<byte>(playCount);
-                            string lineTemp =
-                                line.Replace(LotteryApp.CurApp.CurClient.ZHSplit, "")
-                                .Replace(LotteryApp.CurApp.CurClient.ZFHSplit, "")
-                                .Replace(LotteryApp.CurApp.CurClient.FHSplit, "")
-                                .Replace(" ", "").Replace(",", "").Replace("-", "").Replace("|", "")
-                                .Replace("+", "").Replace(":", "");
+                            string lineTemp = string.Concat(line.Split(new[] {
+                                LotteryApp.CurApp.CurClient.ZHSplit, LotteryApp.CurApp.CurClient.ZFHSplit, LotteryApp.CurApp.CurClient.FHSplit,
+                                " ", ",", "-", "|", "+", ":" }, StringSplitOptions.None));
                             for (int index = 0; index < lineTemp.Length; index += stringLength)
                             {
                                 groupNumber.Add(Convert.ToByte(lineTemp.Substring(index, stringLength)));
@@ -457,7 +454,7 @@ namespace taltanor
 
                     }
                 }
-                else
+                // Computed list, also used when no cached text was found.
                 {
                     int startIndex = (this.PageController_Result.CurrentPage - 1) * 1000;
 
@@ -474,7 +471,7 @@ namespace taltanor
                 this.TextBox_GroupResult.Foreground = Brushes.Gray;
                 this.TextBox_GroupResult.Text = "没有符合过滤条件的组号...";
             }
-            // Reached when the cached branch found no text. If nothing was left in the box, the
+            // Reached for an empty list. If nothing was left in the box, the
             // placeholder message is shown.
             if (this.TextBox_GroupResult.Text.Length <= 0)
             {
@@ -518,6 +515,8 @@ namespace taltanor
 
                     NumberFunction numberFunction = NumberFunction.CreateFunction(groupExpression, basicNormVariables, LotteryApp.CurApp.CurClient.NormManager.GetAllNormMetaData(), null);
 
+                    BasicDataObject<bool> runFlag = new BasicDataObject<bool>();
+                    this._isRunning = runFlag;
                     _isRunning.Data = true;
 
                     if (BeginExecGroup != null)
@@ -531,7 +530,7 @@ namespace taltanor
                         this._groupDataEngine = AppLinker.Current.GetGroupDataEngine();
                     }
 
-                    this._groupDataEngine.ExecGroup(numberFunction, basicNormVariables, CurrentPlayType, this._isRunning, secondaryModel, OnExecGroupCompleted, null);
+                    this._groupDataEngine.ExecGroup(numberFunction, basicNormVariables, CurrentPlayType, runFlag, secondaryModel, (d, m, s) => { if (this._isRunning == runFlag) { OnExecGroupCompleted(d, m, s); } }, null);
 
                     or = new ObjectResult(0, null, null, null) { Result = 1 };
                 }
@@ -580,6 +579,8 @@ namespace taltanor
 
                     NumberFunction numberFunction = NumberFunction.CreateFunction(groupExpression, basicNormVariables, LotteryApp.CurApp.CurClient.NormManager.GetAllNormMetaData(), null);
 
+                    BasicDataObject<bool> runFlag = new BasicDataObject<bool>();
+                    this._isRunning = runFlag;
                     _isRunning.Data = true;
 
                     if (BeginExecGroup != null)
@@ -593,12 +594,12 @@ namespace taltanor
                     }
                     if (basicData == null)
                     {
-                        this._groupDataEngine2.ExecGroup(numberFunction, basicNormVariables, CurrentPlayType, this._isRunning, null, OnExecGroupCompleted);
+                        this._groupDataEngine2.ExecGroup(numberFunction, basicNormVariables, CurrentPlayType, runFlag, null, (d, m, s) => { if (this._isRunning == runFlag) { OnExecGroupCompleted(d, m, s); } });
                     }
                     else
                     {
 
-                        this._groupDataEngine2.ExecGroup(numberFunction, basicNormVariables, CurrentPlayType, this._isRunning, null, OnExecGroupCompleted, basicData);
+                        this._groupDataEngine2.ExecGroup(numberFunction, basicNormVariables, CurrentPlayType, runFlag, null, (d, m, s) => { if (this._isRunning == runFlag) { OnExecGroupCompleted(d, m, s); } }, basicData);
                     }
 
 
@@ -874,7 +875,7 @@ namespace taltanor
 
             this.Dispatcher.BeginInvoke((Action)delegate
             {
-                this._groupNumbers = groupData;
+                this._groupNumbers = groupData ?? new List<List<byte>>();
                 this.PageController_Result.PageCount = (this._groupNumbers.Count + 999) / 1000;
                 this.ShowGroupData();
                 if (this.ExecGroupCompleted != null)
