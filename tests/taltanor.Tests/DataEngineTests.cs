@@ -27,7 +27,8 @@ namespace taltanor.Tests
         public void Arithmetic(string expr, float expected) => Assert.Equal(expected, Eval(expr, 3, 7, 5));
 
         [Theory]
-        [InlineData("大于(b,a,c)", 1)]
+        [InlineData("大于(b,a,c)", 0)]        // 7>3 but 3<5: each argument against the one before
+        [InlineData("大等于(b,a,c)", 0)]
         [InlineData("小等于(a,b,c)", 0)]
         [InlineData("小于(a,b,c)", 0)]
         [InlineData("不等于(c,a,b)", 1)]

@@ -38,14 +38,16 @@ namespace taltanor.DataEngine
 
         protected override float ComputeData()
         {
-            // Never updated in the loop; every argument is compared with the first one.
             float last = _functions[0].GetData();
             for (int i = 1; i < _functions.Length; i++)
             {
-                if (last < _functions[i].GetData())
+                // Each argument is compared with the one before it.
+                float current = _functions[i].GetData();
+                if (last < current)
                 {
                     return 0;
                 }
+                last = current;
             }
             return 1;
         }
