@@ -79,9 +79,7 @@ namespace taltanor.CP.app
                 if (_curParameterCopy == value)
                     return;
                 _curParameterCopy = value;
-                // The raised name differs from the property name, so bindings must listen for
-                // "CurrentParameter".
-                RaisePropertyChanged("CurrentParameter");
+                RaisePropertyChanged("CurParameterCopy");
             }
         }
 

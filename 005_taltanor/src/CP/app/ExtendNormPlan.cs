@@ -80,12 +80,12 @@ namespace taltanor.CP.app
             get { return _curParameterCopy; }
             set {
                 // A reference check avoids raising the change event when the same object is
-                // assigned again. The event is raised under the name "CurrentParameter".
+                // assigned again.
                 if (ReferenceEquals(this._curParameterCopy, value)) {
                     return;
                 }
                 this._curParameterCopy = value;
-                RaisePropertyChanged("CurrentParameter");
+                RaisePropertyChanged("CurParameterCopy");
             }
         }
 

@@ -117,9 +117,7 @@ namespace taltanor.CP.app
                     return;
                 }
                 _curParameterCopy = value;
-                // Raises "CurrentParameter", not the property's own name, so bindings must listen
-                // for that name.
-                RaisePropertyChanged("CurrentParameter");
+                RaisePropertyChanged("CurParameterCopy");
             }
         }
 

@@ -49,7 +49,7 @@ namespace taltanor.CP.app
                     return;
                 }
                 _curParameterCopy = value;
-                RaisePropertyChanged("CurrentParameter");
+                RaisePropertyChanged("CurParameterCopy");
             }
         }
 

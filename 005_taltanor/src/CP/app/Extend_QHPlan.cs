@@ -79,7 +79,7 @@ namespace taltanor.CP.app
                     return;
                 }
                 _curParameterCopy = value;
-                RaisePropertyChanged("CurrentParameter");
+                RaisePropertyChanged("CurParameterCopy");
             }
         }
 

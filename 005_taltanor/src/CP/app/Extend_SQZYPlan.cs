@@ -59,7 +59,7 @@ namespace taltanor.CP.app
                     return;
                 }
                 _curParameterCopy = value;
-                RaisePropertyChanged("CurrentParameter");
+                RaisePropertyChanged("CurParameterCopy");
             }
         }
 

@@ -137,7 +137,7 @@ namespace taltanor.CP.app
                 if (_curParameterCopy == value)
                     return;
                 _curParameterCopy = value;
-                RaisePropertyChanged("CurrentParameter");
+                RaisePropertyChanged("CurParameterCopy");
             }
         }
         /// <summary>

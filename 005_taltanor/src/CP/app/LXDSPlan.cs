@@ -157,9 +157,7 @@ namespace taltanor.CP.app
                     return;
 
                 _curParameterCopy = value;
-                // The raised name is "CurrentParameter", not the property's own name, so bindings
-                // must listen for that name.
-                this.RaisePropertyChanged("CurrentParameter");
+                this.RaisePropertyChanged("CurParameterCopy");
             }
         }
 
@@ -528,7 +526,7 @@ namespace taltanor.CP.app
                     return;
 
                 _curParameterCopy = value;
-                this.RaisePropertyChanged("CurrentParameter");
+                this.RaisePropertyChanged("CurParameterCopy");
             }
         }
 
