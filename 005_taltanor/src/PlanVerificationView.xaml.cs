@@ -483,13 +483,12 @@ namespace taltanor
                 // The last entry of _dataSource is taken as the latest draw. The Count check above
                 // keeps this from indexing an empty list.
                 LotteryData lastData = _dataSource[this._dataSource.Count - 1];
-                int todayYear = DateTime.Now.Year;
-                int todayMonth = DateTime.Now.Month;
-                int todayDay = DateTime.Now.Day;
-                // The term label is the local date as yyyyMMdd followed by the draw's Term. For
-                // month 3, day 7 the middle reads "0307". The date comes from the clock, not from
-                // the draw.
-                sb.Append(string.Format("{0}第 【{1}{2}{3}{4}{5}{6}】 期开奖号码：【{7}】", CoreApp.Current.CurrentLotteryInfo.Name, todayYear, todayMonth < 10 ? "0" : "", todayMonth, todayDay < 10 ? "0" : "", todayDay, lastData.Term, lastData.DataString));
+                int drawYear = lastData.TermDate.Year;
+                int drawMonth = lastData.TermDate.Month;
+                int drawDay = lastData.TermDate.Day;
+                // The term label is the draw's date as yyyyMMdd followed by the draw's Term. For
+                // month 3, day 7 the middle reads "0307".
+                sb.Append(string.Format("{0}第 【{1}{2}{3}{4}{5}{6}】 期开奖号码：【{7}】", CoreApp.Current.CurrentLotteryInfo.Name, drawYear, drawMonth < 10 ? "0" : "", drawMonth, drawDay < 10 ? "0" : "", drawDay, lastData.Term, lastData.DataString));
                 sb.Append("\r\n");
             }
 
@@ -529,10 +528,10 @@ namespace taltanor
                 sb.Append(this.GetSplitString(CoreApp<LotteryApp, LotteryClient, CoreAppExtendProperties>.CurApp.CurClient.PlanQunFaFormatManager.SplitString1, 15));
                 sb.Append("\r\n");
                 LotteryData lastData = _dataSource[this._dataSource.Count - 1];
-                int todayYear = DateTime.Now.Year;
-                int todayMonth = DateTime.Now.Month;
-                int todayDay = DateTime.Now.Day;
-                sb.Append(string.Format("{0}第 【{1}{2}{3}{4}{5}{6}】 期开奖号码：【{7}】", CoreApp.Current.CurrentLotteryInfo.Name, todayYear, todayMonth < 10 ? "0" : "", todayMonth, todayDay < 10 ? "0" : "", todayDay, lastData.Term, lastData.DataString));
+                int drawYear = lastData.TermDate.Year;
+                int drawMonth = lastData.TermDate.Month;
+                int drawDay = lastData.TermDate.Day;
+                sb.Append(string.Format("{0}第 【{1}{2}{3}{4}{5}{6}】 期开奖号码：【{7}】", CoreApp.Current.CurrentLotteryInfo.Name, drawYear, drawMonth < 10 ? "0" : "", drawMonth, drawDay < 10 ? "0" : "", drawDay, lastData.Term, lastData.DataString));
                 sb.Append("\r\n");
             }
             // The closing separator is always added, even when no plan produced text.

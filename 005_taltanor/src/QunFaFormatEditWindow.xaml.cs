@@ -274,10 +274,10 @@ namespace taltanor
                 text.Append("\r\n");
 
                 var lastLotteryData = _dataSource[_dataSource.Count - 1];
-                var year = DateTime.Now.Year;
-                var mth = DateTime.Now.Month;
-                var day = DateTime.Now.Day;
-                // A term of up to 6 digits is prefixed with today's date as yyyyMMdd (month 3 and
+                var year = lastLotteryData.TermDate.Year;
+                var mth = lastLotteryData.TermDate.Month;
+                var day = lastLotteryData.TermDate.Day;
+                // A term of up to 6 digits is prefixed with the draw's date as yyyyMMdd (month 3 and
                 // day 7 give "0307" after the year); a longer term holds its date and is shown as stored.
                 text.Append(CoreApp.Current.CurrentLotteryInfo.Name + "第 【" + (lastLotteryData.Term.ToString().Length > 6 ? "" : year +
                             (mth < 10 ? "0" : "") + mth + (day < 10 ? "0" : "") + day) +
@@ -353,9 +353,9 @@ namespace taltanor
                 text.Append("\r\n");
 
                 var lastLotteryData = _dataSource[_dataSource.Count - 1];
-                var year = DateTime.Now.Year;
-                var mth = DateTime.Now.Month;
-                var day = DateTime.Now.Day;
+                var year = lastLotteryData.TermDate.Year;
+                var mth = lastLotteryData.TermDate.Month;
+                var day = lastLotteryData.TermDate.Day;
                 text.Append(CoreApp.Current.CurrentLotteryInfo.Name + "第 【" + (lastLotteryData.Term.ToString().Length > 6 ? "" : year +
                           (mth < 10 ? "0" : "") + mth + (day < 10 ? "0" : "") + day) +
                             lastLotteryData.Term +
