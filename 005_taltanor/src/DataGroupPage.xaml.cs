@@ -217,8 +217,7 @@ namespace taltanor
             Button_ClearBasicData.Visibility = _basicData == null ? Visibility.Collapsed : Visibility.Visible;
             if (_basicData != null)
             {
-                // 结果区拿副本：组选玩法转组选时会清空它显示的列表
-                GroupDataComponent_Result.Settext(false, _basicData.ToList());
+                GroupDataComponent_Result.Settext(false, _basicData);
             }
         }
 

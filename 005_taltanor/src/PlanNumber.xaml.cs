@@ -467,7 +467,10 @@ namespace taltanor
                         LotteryApp.CurApp.CurClient.NormManager.GetAllNormMetaData());
 
                     // This is only set after the expression has compiled. A parse failure leaves
-                    // the flag false.
+                    // the flag false. Each run gets its own flag, so an earlier run that completes
+                    // late clears only its own.
+                    BasicDataObject<bool> runFlag = new BasicDataObject<bool>();
+                    this._isRunning = runFlag;
                     this._isRunning.Data = true;
 
                     if (this.BeginExecGroup != null)
@@ -481,12 +484,12 @@ namespace taltanor
                     if (basicData == null)
                     {
                         this._groupDataEngine.ExecGroup(function, basicVariables, this.CurrentPlayType,
-                            this._isRunning, null, OnExecGroupCompleted);
+                            runFlag, null, (d, m, s) => { if (this._isRunning == runFlag) { OnExecGroupCompleted(d, m, s); } });
                     }
                     else
                     {
                         this._groupDataEngine.ExecGroup(function, basicVariables,this.CurrentPlayType,
-                            this._isRunning, null, OnExecGroupCompleted, basicData);
+                            runFlag, null, (d, m, s) => { if (this._isRunning == runFlag) { OnExecGroupCompleted(d, m, s); } }, basicData);
                     }
                    
                 }
@@ -531,6 +534,8 @@ namespace taltanor
                     var function = NumberFunction.CreateFunction(groupExpression, basicVariables,
                         LotteryApp.CurApp.CurClient.NormManager.GetAllNormMetaData());
 
+                    BasicDataObject<bool> runFlag = new BasicDataObject<bool>();
+                    this._isRunning = runFlag;
                     this._isRunning.Data = true;
 
                     if (this.BeginExecGroup != null)
@@ -544,11 +549,11 @@ namespace taltanor
                     if (basicData == null)
                     {
                        
-                        this._groupDataEngine2.ExecGroup(function, basicVariables, this.CurrentPlayType, this._isRunning, null, OnExecGroupCompleted);
+                        this._groupDataEngine2.ExecGroup(function, basicVariables, this.CurrentPlayType, runFlag, null, (d, m, s) => { if (this._isRunning == runFlag) { OnExecGroupCompleted(d, m, s); } });
                     }
                     else
                     {
-                        this._groupDataEngine2.ExecGroup(function, basicVariables, this.CurrentPlayType, this._isRunning, null, OnExecGroupCompleted, basicData);
+                        this._groupDataEngine2.ExecGroup(function, basicVariables, this.CurrentPlayType, runFlag, null, (d, m, s) => { if (this._isRunning == runFlag) { OnExecGroupCompleted(d, m, s); } }, basicData);
                     }
 
                 }

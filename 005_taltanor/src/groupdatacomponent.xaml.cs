@@ -652,7 +652,6 @@ namespace taltanor
                     }
                     // The new list replaces the old one under the lock. The display update is
                     // posted to the UI thread because this runs on a worker thread.
-                    this._groupNumbers.Clear();
                     this._groupNumbers = temp;
 
                     this.Dispatcher.BeginInvoke((Action)delegate
@@ -711,7 +710,6 @@ namespace taltanor
                             temp.AddRange(newList);
                         }
                     }
-                    this._groupNumbers.Clear();
                     this._groupNumbers = temp;
 
 
