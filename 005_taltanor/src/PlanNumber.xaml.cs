@@ -38,7 +38,7 @@ namespace taltanor
         /// differs, so the once-a-second refresh does not reset the box's caret and scroll
         /// position.
         /// </summary>
-        String otck = "";
+        String shownText = "";
         public PlanNumber()
         {
             InitializeComponent();
@@ -64,13 +64,13 @@ namespace taltanor
                 StringBuilder BdName = new StringBuilder();
 
                 LotteryInfo lotteryInfo = LotteryApp.CurApp.CurrentLotteryInfo;
-                // kgsc ends up as the number of positions in the play type. Callers keep spaces in
+                // positionCount ends up as the number of positions in the play type. Callers keep spaces in
                 // the output when it is above 1 and strip them for single-position play types.
-                this.kgsc = 0;
+                this.positionCount = 0;
                 foreach (int numberIndex in this._currentPlayType.NumberIndexs)
                 {
                     BdName.Append(lotteryInfo.NumberInfos[numberIndex].Name).Append("-");
-                    this.kgsc = this.kgsc + 1;
+                    this.positionCount = this.positionCount + 1;
                 }
                 // This drops the trailing "-". For positions "A" and "B" the label is "A-B". A
                 // play type with no indexes leaves the builder empty, and Remove(-1, 1) then
@@ -111,10 +111,9 @@ namespace taltanor
                     {
                         var newItem = new List<byte>(count);
 
-                        string sdsd = itemData;
-                        for(int imam=0;imam< sdsd.Length;imam++)
+                        for (int i = 0; i < itemData.Length; i++)
                         {
-                            newItem.Add(Convert.ToByte(sdsd[imam].ToString()));
+                            newItem.Add(Convert.ToByte(itemData[i].ToString()));
                         }
 
                         if (newItem.Count != count)
@@ -179,10 +178,9 @@ namespace taltanor
                     {
                         var newItem = new List<byte>(count);
 
-                        string sdsd = itemData;
-                        for (int imam = 0; imam < sdsd.Length; imam++)
+                        for (int i = 0; i < itemData.Length; i++)
                         {
-                            newItem.Add(Convert.ToByte(sdsd[imam].ToString()));
+                            newItem.Add(Convert.ToByte(itemData[i].ToString()));
                         }
                         if (newItem.Count != count)
                         {
@@ -398,12 +396,12 @@ namespace taltanor
 
         private void ShowGroupData()
         {
-            // An empty result shows a gray placeholder and records it in the otck cache.
+            // An empty result shows a gray placeholder and records it in the shownText cache.
             if (GroupNumbers == null || _groupNumbers == null || _groupNumbers.Count == 0)
             {
                 this.mytex.Foreground = Brushes.Gray;
                 this.mytex.Text = "没有符合过滤条件的组号...";
-                otck = this.mytex.Text;
+                shownText = this.mytex.Text;
             }
             else
             {
@@ -412,18 +410,18 @@ namespace taltanor
 
                 // For single-position play types the spaces added by the compact format are
                 // stripped, so digits run together.
-                if (kgsc>1)
+                if (positionCount>1)
                 {
-                    if (groupdata.ToString() != otck)
+                    if (groupdata.ToString() != shownText)
                     {
-                        otck = groupdata.ToString();
-                        mytex.Text = otck;
+                        shownText = groupdata.ToString();
+                        mytex.Text = shownText;
                     }
                 }
-                else if (groupdata.ToString().Replace(" ", "") != otck)
+                else if (groupdata.ToString().Replace(" ", "") != shownText)
                 {
-                    otck = groupdata.ToString().Replace(" ", "");
-                    mytex.Text = otck;
+                    shownText = groupdata.ToString().Replace(" ", "");
+                    mytex.Text = shownText;
                 }
             }
         }
@@ -751,7 +749,7 @@ namespace taltanor
             mytime.Start();
         }
         System.Timers.Timer mytime = null;
-        private int kgsc = 0;
+        private int positionCount = 0;
         private void mytime_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
 
@@ -779,19 +777,19 @@ namespace taltanor
                                 // callback.
                                 if (Public.zt)
                                 {
-                                    if (kgsc>1)
+                                    if (positionCount>1)
                                     {
-                                        if (list[0].ycz != otck)
+                                        if (list[0].ycz != shownText)
                                         {
                                             this.mytex.Text = list[0].ycz;
-                                            otck = list[0].ycz;
+                                            shownText = list[0].ycz;
                                         }
                                     }
                                     
-                                    else if (list[0].ycz.Replace(" ","")!=otck)
+                                    else if (list[0].ycz.Replace(" ","")!=shownText)
                                     {
                                         this.mytex.Text = list[0].ycz.Replace(" ", "");
-                                        otck = list[0].ycz.Replace(" ", "");
+                                        shownText = list[0].ycz.Replace(" ", "");
                                     }
 
                             }
@@ -831,19 +829,19 @@ namespace taltanor
                                     {
                                         if (Public.zt)
                                         {
-                                            if (kgsc>1)
+                                            if (positionCount>1)
                                             {
-                                                if (Public.ycz != otck)
+                                                if (Public.ycz != shownText)
                                                 {
                                                     this.mytex.Text = Public.ycz;
-                                                    otck = Public.ycz;
+                                                    shownText = Public.ycz;
                                                 }
                                             }
                                             
-                                            else if (Public.ycz.Replace(" ", "")!=otck)
+                                            else if (Public.ycz.Replace(" ", "")!=shownText)
                                             {
                                                 this.mytex.Text = Public.ycz.Replace(" ", "");
-                                                otck = Public.ycz.Replace(" ", "");
+                                                shownText = Public.ycz.Replace(" ", "");
                                             }
 
                                     }
@@ -870,19 +868,19 @@ namespace taltanor
                                     {
                                         if (Public.zt)
                                         {
-                                            if (kgsc>1)
+                                            if (positionCount>1)
                                             {
-                                                if (Public.ycz != otck)
+                                                if (Public.ycz != shownText)
                                                 {
                                                     this.mytex.Text = Public.ycz;
-                                                    otck = Public.ycz;
+                                                    shownText = Public.ycz;
                                                 }
                                             }
                                             
-                                            else if (Public.ycz.Replace(" ", "")!=otck)
+                                            else if (Public.ycz.Replace(" ", "")!=shownText)
                                             {
                                                 this.mytex.Text = Public.ycz.Replace(" ", "");
-                                                otck = Public.ycz.Replace(" ", "");
+                                                shownText = Public.ycz.Replace(" ", "");
                                             }
 
                                     }
