@@ -33,8 +33,8 @@ namespace taltanor.Tests
         public void CustomNormIsCheckedSavedComputedAndDeleted()
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "005_taltanor"))) dir = dir.Parent;
-            string config = XElement.Load(Path.Combine(dir.FullName, "005_taltanor", "src", "CP", "app", "Configs", "NormConfig_TALTANOR.xml")).ToString();
+            while (!Directory.Exists(Path.Combine(dir.FullName, "taltanor"))) dir = dir.Parent;
+            string config = XElement.Load(Path.Combine(dir.FullName, "taltanor", "src", "CP", "app", "Configs", "NormConfig_TALTANOR.xml")).ToString();
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
             var nm = new LotteryNormManager(config, path);
             Func<string, string, ObjectResult> save = (name, code) => nm.SaveCustomNorm(new LotteryDataNorm(name) { Expression = code, MinValue = 0, MaxValue = 99 });

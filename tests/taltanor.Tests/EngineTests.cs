@@ -21,8 +21,8 @@ namespace taltanor.Tests
         static string FindConfigDir()
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "005_taltanor"))) dir = dir.Parent;
-            return Path.Combine(dir.FullName, "005_taltanor", "src", "CP", "app", "Configs");
+            while (!Directory.Exists(Path.Combine(dir.FullName, "taltanor"))) dir = dir.Parent;
+            return Path.Combine(dir.FullName, "taltanor", "src", "CP", "app", "Configs");
         }
 
         static XElement Load(string name) { return XElement.Load(Path.Combine(ConfigDir, name + ".xml")); }
