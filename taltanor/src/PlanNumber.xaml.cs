@@ -25,8 +25,8 @@ namespace taltanor
         private GroupDataEngineBase _groupDataEngine = null;
         private GroupDataEngineBase _groupDataEngine2 = null;
         /// <summary>
-        /// Shared with the group engines as a run flag. It is set false before each new run and
-        /// again on completion, so an engine can see a stale or finished run.
+        /// The current run's flag, shared with its engine. Each run gets a new one; it is set false
+        /// before the next run and on completion, so an engine can see a stale or finished run.
         /// </summary>
         private BasicDataObject<bool> _isRunning = new BasicDataObject<bool>();
 
@@ -465,8 +465,8 @@ namespace taltanor
                         LotteryApp.CurApp.CurClient.NormManager.GetAllNormMetaData());
 
                     // This is only set after the expression has compiled. A parse failure leaves
-                    // the flag false. Each run gets its own flag, so an earlier run that completes
-                    // late clears only its own.
+                    // the flag false. Each run gets its own flag, and a completion from an earlier
+                    // run is ignored.
                     BasicDataObject<bool> runFlag = new BasicDataObject<bool>();
                     this._isRunning = runFlag;
                     this._isRunning.Data = true;
