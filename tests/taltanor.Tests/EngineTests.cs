@@ -177,6 +177,10 @@ namespace taltanor.Tests
                 Assert.Equal(new[] { 240101001, 240101003 }, m.DataSource.Select(x => x.Term));
                 Assert.Equal(10, m.DataSource[0].Data[0].Value);
             }
+            // With every draw deleted, an append import takes draws of any date again.
+            dm.DeleteData(new List<int> { 240101001, 240101003 });
+            dm.ImportData("240101002\t2,1,3,4,5,6,7,8,9,10\t2024-01-01 09:05:00", new[] { "\t" }, new[] { "," });
+            Assert.Equal(new[] { 240101002 }, dm.DataSource.Select(x => x.Term));
         }
 
         /// <summary>CloudPlanPage: the getud list, then the chosen plan through CoreClient.UpdateCloudPlan's callback into LotteryCloudPlanManager.</summary>

@@ -606,6 +606,7 @@ namespace taltanor.CP.app
             {
                 DataSource = new List<LotteryData>();
                 LatestDataTerm = 0;
+                TermDate = DateTime.MinValue;
 
                 CoreApp.Current.Invoke(() =>
                     {
