@@ -67,6 +67,15 @@ namespace taltanor.Tests
         }
 
         [Fact]
+        public void HotBaseForecastRunsFromTheFirstDraw()
+        {
+            // 回追热胆大底 counts its hot numbers over the last six draws, fewer at the start of the data.
+            var data = Draws(3);
+            var plan = CoreApp.Current.CurrentClient.NormManager.GetDataPlanList().First(x => x.Name == "前二回追热胆大底");
+            Assert.Equal(3, DataPlanExecutor.ExecutePlan(plan, Param(plan, 1), data, 30, false, 0, 0).Count);
+        }
+
+        [Fact]
         public void StreaksCountSettledCyclesOnly()
         {
             var results = new[] { int.MaxValue, 0, 0, 2, int.MaxValue, 0, -1 }.Select(x => new DMSMResult { Result = x, ActualEndTermIndex = 0 }).ToList();

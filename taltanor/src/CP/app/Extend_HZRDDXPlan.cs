@@ -187,9 +187,8 @@ namespace taltanor.CP.app
             LotteryData c = data;
 
             Dictionary<int, int> dic = new Dictionary<int, int>();
-            // Walks the current draw and its five predecessors; a chain shorter than six draws
-            // makes c null and the next GetNormValue call fails.
-            for (var i = 1; i < 7; i++)
+            // Walks the current draw and its five predecessors, or as many as the data holds.
+            for (var i = 1; i < 7 && c != null; i++)
             {
                 foreach (var sz in GetNormValue(c))
                 {
