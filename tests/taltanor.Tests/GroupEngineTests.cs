@@ -79,5 +79,20 @@ namespace taltanor.Tests
             while (current.GoNextData()) all.Add(string.Concat(data));
             Assert.Equal(new[] { "012", "013", "014", "023", "024", "034", "123", "124", "134", "234" }, all);
         }
+
+        [Fact]
+        public void DistinctCombinationGroupsEachRunThroughTheirOwnCombinations()
+        {
+            // Three groups of two positions over 0..2: each group takes 01, 02 or 12, the last group fastest.
+            var engine = new GroupDataEngine2();
+            var bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var dataMap = Enumerable.Repeat(new NumberDuring(2, 0), 6).ToList();
+            var groups = new List<NumberDuring> { new NumberDuring(1, 0), new NumberDuring(3, 2), new NumberDuring(5, 4) };
+            var item = (byte[])typeof(GroupDataEngine2).GetMethod("InitDataItem_3", bf).Invoke(engine, new object[] { dataMap, groups });
+            var all = new List<string> { string.Concat(item) };
+            while ((bool)typeof(GroupDataEngine2).GetMethod("GoNextData_3", bf).Invoke(engine, new object[] { dataMap, item, groups })) all.Add(string.Concat(item));
+            var pairs = new[] { "01", "02", "12" };
+            Assert.Equal(from a in pairs from b in pairs from c in pairs select a + b + c, all);
+        }
     }
 }

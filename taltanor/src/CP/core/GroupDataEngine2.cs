@@ -701,11 +701,11 @@ namespace taltanor.CP.core
                     {
                         return true;
                     }
-                    // When an earlier group advances, each later group is run through 3b again,
-                    // starting at the position just after group i.
+                    // When an earlier group advances, each later group is run through 3b again
+                    // from its own first position, as InitDataItem_3 fills it.
                     for (int j = i + 1; j < groups.Count; j++)
                     {
-                        GoNextData_3b(dataMap, dataItem, groups[j], groups[i].MaxValue + 1);
+                        GoNextData_3b(dataMap, dataItem, groups[j], groups[j].MinValue);
                     }
                     return true;
                 }
