@@ -205,9 +205,8 @@ namespace taltanor.common
                 LotteryDataNorm norm = CoreApp<LotteryApp, LotteryClient, CoreAppExtendProperties>.CurApp.CurClient.NormManager.GetNorm(normName);
                 if (norm == null)
                 {
-                    // An unknown norm name ends loading at once. Children added before it stay,
-                    // and the rest are dropped without any error.
-                    return;
+                    // A norm this client does not know is skipped; the other children still load.
+                    continue;
                 }
                 DataGroupPart_NormCondition normPart = new DataGroupPart_NormCondition(norm, ConditionPresentType.Auto);
                 normPart.LoadXml(item);
