@@ -181,6 +181,7 @@ namespace taltanor.common {
                 ToggleButton key = (ToggleButton)c;
                 key.IsChecked = false;
             }
+            this._needUpdateExpression = true;
         }
 
         private void CloseButton_Click(object sender, RoutedEventArgs e) {
