@@ -949,6 +949,9 @@ namespace taltanor
             var result = CSMessageBox.Show("系统将清除“" + CoreApp.Current.CurrentLotteryInfo.Name + "”所有配置文件，此应用将还原到初始使用状态。是否确定系统初始化？", "警告", System.Windows.Application.Current.MainWindow, CSMesType.Warning, CSMesButtons.YesNo);
             if (result == CSMesResult.Yes)
             {
+                // The lottery's settings file and its configuration folder are deleted first.
+                System.IO.File.Delete(AppDomain.CurrentDomain.BaseDirectory + "data\\Demo_Settings_" + Public.cName + ".xml");
+                System.IO.Directory.Delete(CoreApp.CurApp.CurClient.UserLotteryFolderPath, true);
                 // Ends the Windows Forms loop, then starts a new instance, then kills the current
                 // process so that no part of it keeps running alongside the new one.
                 System.Windows.Forms.Application.ExitThread();
